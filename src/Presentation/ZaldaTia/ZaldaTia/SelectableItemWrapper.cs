@@ -1,0 +1,8 @@
+namespace ZaldaTia
+{
+    public class SelectableItemWrapper<T>
+    {
+        public bool IsSelected { get; set; }
+        public T Item { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaldaTia
+{
+    class SplashPage 
+    {
+        public SplashPage()
+        {
+        }
+    }
+}
