@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using ZaldaTia.Model;
 using System.Net.Http;
 using Plugin.Connectivity;
-using ZaldaTia.Database;
 using Newtonsoft.Json;
 
 namespace ZaldaTia.View

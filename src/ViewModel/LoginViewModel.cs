@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using ZaldaTia.Model;
-using ZaldaTia.Views;
 using Xamarin.Forms;
 
 namespace ZaldaTia.ViewModel

@@ -318,7 +318,7 @@ namespace Xamarin.Forms
             set { view = value; Adopt(value); }
         }
 
-        internal override IEnumerable<Element> LogicalChildren => new Element[] { view };
+        internal override IEnumerable<Element> ChildElements => new Element[] { view };
     }
 
     public class DataTemplate

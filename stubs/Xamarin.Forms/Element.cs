@@ -17,13 +17,18 @@ namespace Xamarin.Forms
             set { parent = value; SetInheritedContext(value?.BindingContext); }
         }
 
-        internal virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
+        public string StyleId { get; set; }
+
+        // The element's children in the tree (a layout's children, a page's content, a navigation stack...).
+        public IEnumerable<Element> LogicalChildren => ChildElements.Where(child => child != null);
+
+        internal virtual IEnumerable<Element> ChildElements => Enumerable.Empty<Element>();
 
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
             foreach (var child in LogicalChildren.ToList())
-                child?.SetInheritedContext(BindingContext);
+                child.SetInheritedContext(BindingContext);
         }
 
         internal void Adopt(Element child)
@@ -90,7 +95,7 @@ namespace Xamarin.Forms
         public LayoutOptions VerticalOptions { get; set; } = LayoutOptions.Fill;
         public IList<IGestureRecognizer> GestureRecognizers { get; }
 
-        internal override IEnumerable<Element> LogicalChildren => GestureRecognizers.OfType<Element>();
+        internal override IEnumerable<Element> ChildElements => GestureRecognizers.OfType<Element>();
     }
 
     public interface IGestureRecognizer { }
@@ -121,7 +126,7 @@ namespace Xamarin.Forms
 
         internal virtual IList<T> CreateChildren() => new ElementCollection<T>(this);
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children);
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(Children);
     }
 
     public class StackLayout : Layout<View>
@@ -207,7 +212,7 @@ namespace Xamarin.Forms
             set { content = value; Adopt(value); }
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { content });
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(new Element[] { content });
     }
 
     public class Frame : ContentView
@@ -229,6 +234,6 @@ namespace Xamarin.Forms
             set { content = value; Adopt(value); }
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { content });
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(new Element[] { content });
     }
 }

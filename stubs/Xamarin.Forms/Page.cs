@@ -43,7 +43,7 @@ namespace Xamarin.Forms
         // What the platform head calls once the app has started.
         public void SendStart() => OnStart();
 
-        internal override IEnumerable<Element> LogicalChildren => new Element[] { mainPage };
+        internal override IEnumerable<Element> ChildElements => new Element[] { mainPage };
     }
 
     public interface INavigation
@@ -117,7 +117,7 @@ namespace Xamarin.Forms
 
         internal void SendDisappearing() => OnDisappearing();
 
-        internal override IEnumerable<Element> LogicalChildren => ToolbarItems;
+        internal override IEnumerable<Element> ChildElements => ToolbarItems;
 
         // The NavigationPage this page sits in; for a page in none (a popup), the one the app shows.
         internal NavigationPage FindNavigationPage()
@@ -167,7 +167,7 @@ namespace Xamarin.Forms
             set { content = value; Adopt(value); }
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { content });
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(new Element[] { content });
     }
 
     public class NavigationPage : Page
@@ -217,7 +217,7 @@ namespace Xamarin.Forms
             CurrentPage?.SendAppearing();
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Stack);
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(Stack);
     }
 
     public class MasterDetailPage : Page
@@ -247,7 +247,7 @@ namespace Xamarin.Forms
             detail?.SendAppearing();
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(new Element[] { master, detail });
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(new Element[] { master, detail });
     }
 
     [ContentProperty("Children")]
@@ -288,7 +288,7 @@ namespace Xamarin.Forms
             currentPage?.SendAppearing();
         }
 
-        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children);
+        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(Children);
     }
 
     public class TabbedPage : MultiPage<Page> { }

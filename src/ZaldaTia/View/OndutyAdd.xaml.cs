@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using ZaldaTia.Service;
 using ZaldaTia.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

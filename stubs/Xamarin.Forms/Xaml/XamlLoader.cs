@@ -133,7 +133,11 @@ namespace Xamarin.Forms.Xaml
             if (name.Namespace == X)
             {
                 if (name.LocalName == "Name")
+                {
                     nameScope[attribute.Value] = target;
+                    if (target is Element element && element.StyleId == null)
+                        element.StyleId = attribute.Value;
+                }
                 return;
             }
             if (name.LocalName.Contains("."))

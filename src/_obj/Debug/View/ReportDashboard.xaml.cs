@@ -1,9 +1,6 @@
 namespace ZaldaTia.View {
     using System;
     using ZaldaTia.ViewModel;
-    using ZaldaTia.Fonts;
-    using ZaldaTia.Data;
-    using ZaldaTia.Utility;
     using Xamarin.Forms;
 
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]

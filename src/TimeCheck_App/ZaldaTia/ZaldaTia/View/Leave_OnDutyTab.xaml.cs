@@ -1,7 +1,5 @@
 using Rg.Plugins.Popup.Extensions;
-using ZaldaTia.CustomViewCell;
 using ZaldaTia.Model;
-using ZaldaTia.Service;
 using ZaldaTia.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

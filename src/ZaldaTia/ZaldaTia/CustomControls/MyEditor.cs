@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace ZaldaTia.CustomControls
+{
+    public class MyEditor : Editor
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System.IO;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(ZaldaTia.CameraGallery))]
+namespace ZaldaTia
+{
+    public interface ICameraGallery
+    {
+        void GalleryMedia();
+    }
+
+    // Picks a photo from the phone's gallery and hands its bytes to the profile page.
+    public class CameraGallery : ICameraGallery
+    {
+        public async void GalleryMedia()
+        {
+            var photo = await MediaPicker.PickPhotoAsync();
+            if (photo == null)
+                return;
+            using (var stream = await photo.OpenReadAsync())
+            using (var memory = new MemoryStream())
+            {
+                stream.CopyTo(memory);
+                View.MyProfile.Galleryimage(memory.ToArray());
+            }
+        }
+    }
+}
