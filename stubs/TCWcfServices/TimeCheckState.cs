@@ -348,6 +348,7 @@ public class TimeCheckState
     {
         var e = ByAuto(q["EmployeeID"]);
         string category = q["LeaveType"].Trim();
+        if (!one && category.Length == 0) return "[]"; // no category picked (the app clears its picker): no types, no refusal
         var types = one ? (FindType(category, q["LeaveTypeId"]) is { } t ? new List<LeaveTypeDef> { t } : new())
             : seed.LeaveTypes.Where(t => Is(t.Category, category)).ToList();
         if (e == null || types.Count == 0)
