@@ -290,9 +290,11 @@ namespace ZaldaTia.View
         }
         async void lvOndutyApproval_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            await Navigation.PushAsync(new MyApprovalIndividual(((SelectableItemWrapper<OndutyApprovalItems>)e.SelectedItem).Item.ondutyID.ToString(), pm.Empautoid, locstatus, pm.LevelRights, pm.FY_StartDate, pm.FY_EndDate, pm.EmpFirstName, pm.EmpCodeId, pm.Usergroup, pm.Parentid, categoryID, "OD", pm.approvalprivilege, pm.isMobileClockInOutEnabled));
         }
         async void lvleaveApproval_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            await Navigation.PushAsync(new MyApprovalIndividual(((SelectableItemWrapper<ApprovalData>)e.SelectedItem).Item.LeaveId.ToString(), pm.Empautoid, locstatus, pm.LevelRights, pm.FY_StartDate, pm.FY_EndDate, pm.EmpFirstName, pm.EmpCodeId, pm.Usergroup, pm.Parentid, categoryID, "Leave", pm.approvalprivilege, pm.isMobileClockInOutEnabled));
         }
 
         async void tbReject_Clicked(object sender, EventArgs e)

@@ -430,7 +430,7 @@ namespace ZaldaTia.View
                             chkboxreject.IsEnabled = false;
                             btnSave.IsVisible = false;
                         }
-                        if (Convert.ToString(txtReason.Text) == "")
+                        if (string.IsNullOrEmpty(txtReason.Text))
                         {
                             await DisplayAlert("Alert", "Enter your comments", "Ok");
                             return;
@@ -496,7 +496,7 @@ namespace ZaldaTia.View
                             chkboxreject.IsEnabled = false;
                             btnSave.IsVisible = false;
                         }
-                        if (Convert.ToString(txtReason.Text) == "")
+                        if (string.IsNullOrEmpty(txtReason.Text))
                         {
                             await DisplayAlert("Alert", "Enter your comments", "Ok");
                             return;
