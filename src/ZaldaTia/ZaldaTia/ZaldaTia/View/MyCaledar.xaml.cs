@@ -117,6 +117,7 @@ namespace ZaldaTia.View
 
         async void Calendar_DateClicked(object sender, DateTimeEventArgs e)
         {
+            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new MyCalendarPopup(e.DateTime.ToString(strdateFormat)));
         }
 
         private void Calendar_InitializeComponent(string dateofjoin, int demo)
