@@ -26,8 +26,7 @@ namespace XamForms.Controls
 
     public class BackgroundPattern
     {
-        public BackgroundPattern(int columns) { Columns = columns; }
-        public int Columns { get; }
+        public BackgroundPattern(int columns) { }
         public List<Pattern> Pattern { get; set; }
     }
 

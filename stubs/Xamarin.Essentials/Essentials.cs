@@ -61,8 +61,7 @@ namespace Xamarin.Essentials
 
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
-        public GeolocationAccuracy DesiredAccuracy { get; }
+        public GeolocationRequest(GeolocationAccuracy accuracy) { }
     }
 
     public class Location
@@ -113,18 +112,12 @@ namespace Xamarin.Essentials
     {
         public FileResult(string fullPath) { FullPath = fullPath; }
         public string FullPath { get; }
-        public string FileName => Path.GetFileName(FullPath);
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
-    }
-
-    public class MediaPickerOptions
-    {
-        public string Title { get; set; }
     }
 
     public static class MediaPicker
     {
-        public static Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null)
+        public static Task<FileResult> PickPhotoAsync()
         {
             var photo = Environment.GetEnvironmentVariable("DEVICE_PHOTO");
             return Task.FromResult(string.IsNullOrWhiteSpace(photo) ? null : new FileResult(photo));

@@ -15,7 +15,6 @@ namespace Xamarin.Forms
         internal readonly Dictionary<string, object> AttachedValues = new Dictionary<string, object>();
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -39,10 +38,7 @@ namespace Xamarin.Forms
             OnBindingContextChanged();
         }
 
-        protected virtual void OnBindingContextChanged()
-        {
-            BindingContextChanged?.Invoke(this, EventArgs.Empty);
-        }
+        protected virtual void OnBindingContextChanged() { }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
@@ -63,9 +59,6 @@ namespace Xamarin.Forms
             bindings[propertyName] = binding;
             binding.Attach(bindingContext);
         }
-
-        internal T GetAttached<T>(string key, T defaultValue = default(T)) =>
-            AttachedValues.TryGetValue(key, out var value) ? (T)value : defaultValue;
     }
 
     public sealed class BindableProperty

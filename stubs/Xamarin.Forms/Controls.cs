@@ -13,10 +13,7 @@ namespace Xamarin.Forms
     {
         public string Text { get; set; }
         public double FontSize { get; set; }
-        public string FontFamily { get; set; }
         public FontAttributes FontAttributes { get; set; }
-        public Color TextColor { get; set; } = Color.Default;
-        public LineBreakMode LineBreakMode { get; set; } = LineBreakMode.WordWrap;
     }
 
     public class Button : View
@@ -26,9 +23,6 @@ namespace Xamarin.Forms
 
         public string Text { get; set; }
         public double FontSize { get; set; }
-        public Color TextColor { get; set; } = Color.Default;
-        public FileImageSource Image { get; set; }
-        public object CommandParameter { get; set; }
         public event EventHandler Clicked;
 
         // A Button with a Command is enabled as the Command's CanExecute says.
@@ -46,15 +40,15 @@ namespace Xamarin.Forms
             }
         }
 
-        void OnCanExecuteChanged(object sender, EventArgs e) => IsEnabled = command?.CanExecute(CommandParameter) ?? true;
+        void OnCanExecuteChanged(object sender, EventArgs e) => IsEnabled = command?.CanExecute(null) ?? true;
 
         // The user's tap: runs the Command (when it can execute), then raises Clicked.
         public void SendClicked()
         {
             if (!IsEnabled)
                 return;
-            if (command != null && command.CanExecute(CommandParameter))
-                command.Execute(CommandParameter);
+            if (command != null && command.CanExecute(null))
+                command.Execute(null);
             Clicked?.Invoke(this, EventArgs.Empty);
         }
     }
@@ -82,10 +76,9 @@ namespace Xamarin.Forms
     {
         public TextChangedEventArgs(string oldTextValue, string newTextValue)
         {
-            OldTextValue = oldTextValue; NewTextValue = newTextValue;
+            NewTextValue = newTextValue;
         }
 
-        public string OldTextValue { get; }
         public string NewTextValue { get; }
     }
 
@@ -110,7 +103,6 @@ namespace Xamarin.Forms
 
         public Keyboard Keyboard { get; set; } = Keyboard.Default;
         public string Placeholder { get; set; }
-        public double FontSize { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
         protected override bool IsTwoWayByDefault(string propertyName) => propertyName == nameof(Text);
@@ -182,13 +174,7 @@ namespace Xamarin.Forms
 
     public class DateChangedEventArgs : EventArgs
     {
-        public DateChangedEventArgs(DateTime oldDate, DateTime newDate)
-        {
-            OldDate = oldDate; NewDate = newDate;
-        }
-
-        public DateTime OldDate { get; }
-        public DateTime NewDate { get; }
+        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { }
     }
 
     public class DatePicker : View
@@ -196,8 +182,6 @@ namespace Xamarin.Forms
         DateTime date = DateTime.Today;
 
         public string Format { get; set; } = "d";
-        public DateTime MinimumDate { get; set; } = new DateTime(1900, 1, 1);
-        public DateTime MaximumDate { get; set; } = new DateTime(2100, 12, 31);
         public event EventHandler<DateChangedEventArgs> DateSelected;
 
         // The user's choice of a date; a change raises DateSelected.
@@ -333,7 +317,6 @@ namespace Xamarin.Forms
     public class MenuItem : Element
     {
         public string Text { get; set; }
-        public FileImageSource Icon { get; set; }
         public ICommand Command { get; set; }
         public event EventHandler Clicked;
 
@@ -346,10 +329,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public class ToolbarItem : MenuItem
-    {
-        public int Priority { get; set; }
-    }
+    public class ToolbarItem : MenuItem { }
 
     public class FormattedString
     {

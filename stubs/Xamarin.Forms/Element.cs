@@ -45,7 +45,7 @@ namespace Xamarin.Forms
     }
 
     // A collection whose items become children of its owner.
-    public class ElementCollection<T> : ObservableCollection<T> where T : Element
+    class ElementCollection<T> : ObservableCollection<T> where T : Element
     {
         readonly Element owner;
 
@@ -70,13 +70,10 @@ namespace Xamarin.Forms
         public bool IsEnabled { get; set; } = true;
         public double HeightRequest { get; set; } = -1;
         public double WidthRequest { get; set; } = -1;
-        public double Opacity { get; set; } = 1;
         public Color BackgroundColor { get; set; } = Color.Default;
         public Style Style { get; set; }
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
-        public bool IsFocused { get; private set; }
-
-        public bool Focus() => IsFocused = true;
+        public bool Focus() => true;
 
         protected virtual void OnSizeAllocated(double width, double height) { }
 
@@ -102,7 +99,6 @@ namespace Xamarin.Forms
 
     public class TapGestureRecognizer : Element, IGestureRecognizer
     {
-        public int NumberOfTapsRequired { get; set; } = 1;
         public event EventHandler Tapped;
 
         // The user's tap on the view that holds this recognizer.
@@ -140,9 +136,7 @@ namespace Xamarin.Forms
         public static double AutoSize = -1;
 
         public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.AttachedValues["AbsoluteLayout.LayoutBounds"] = bounds;
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => bindable.GetAttached<Rectangle>("AbsoluteLayout.LayoutBounds");
         public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.AttachedValues["AbsoluteLayout.LayoutFlags"] = flags;
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => bindable.GetAttached<AbsoluteLayoutFlags>("AbsoluteLayout.LayoutFlags");
     }
 
     public interface IGridList<T> : IList<T> where T : View
@@ -162,18 +156,12 @@ namespace Xamarin.Forms
         public RowDefinitionCollection RowDefinitions { get; set; }
         public ColumnDefinitionCollection ColumnDefinitions { get; set; }
         public double RowSpacing { get; set; } = 6;
-        public double ColumnSpacing { get; set; } = 6;
 
         internal override IList<View> CreateChildren() => new GridChildren(this);
 
         public static void SetRow(BindableObject bindable, int value) => bindable.AttachedValues["Grid.Row"] = value;
-        public static int GetRow(BindableObject bindable) => bindable.GetAttached<int>("Grid.Row");
         public static void SetColumn(BindableObject bindable, int value) => bindable.AttachedValues["Grid.Column"] = value;
-        public static int GetColumn(BindableObject bindable) => bindable.GetAttached<int>("Grid.Column");
-        public static void SetRowSpan(BindableObject bindable, int value) => bindable.AttachedValues["Grid.RowSpan"] = value;
-        public static int GetRowSpan(BindableObject bindable) => bindable.GetAttached("Grid.RowSpan", 1);
         public static void SetColumnSpan(BindableObject bindable, int value) => bindable.AttachedValues["Grid.ColumnSpan"] = value;
-        public static int GetColumnSpan(BindableObject bindable) => bindable.GetAttached("Grid.ColumnSpan", 1);
 
         sealed class GridChildren : ElementCollection<View>, IGridList<View>
         {
@@ -220,7 +208,6 @@ namespace Xamarin.Forms
         public bool HasShadow { get; set; } = true;
         public float CornerRadius { get; set; } = -1;
         public Color OutlineColor { get; set; } = Color.Default;
-        public Color BorderColor { get; set; } = Color.Default;
     }
 
     [ContentProperty("Content")]

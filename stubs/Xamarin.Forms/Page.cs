@@ -48,7 +48,6 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
         Task PushAsync(Page page);
         Task<Page> PopAsync();
         void InsertPageBefore(Page page, Page before);
@@ -56,7 +55,7 @@ namespace Xamarin.Forms
 
     public class Page : VisualElement
     {
-        public const double PortraitWidth = 360, PortraitHeight = 640;
+        const double PortraitWidth = 360, PortraitHeight = 640;
         static readonly List<string> alerts = new List<string>();
         bool sized;
 
@@ -99,11 +98,7 @@ namespace Xamarin.Forms
         }
 
         protected virtual void OnAppearing() { }
-        protected virtual void OnDisappearing() { }
         protected virtual bool OnBackButtonPressed() => false;
-
-        // The user's press of the phone's back button.
-        public bool SendBackButtonPressed() => OnBackButtonPressed();
 
         internal virtual void SendAppearing()
         {
@@ -114,8 +109,6 @@ namespace Xamarin.Forms
                 SendSizeAllocated(PortraitWidth, PortraitHeight);
             }
         }
-
-        internal void SendDisappearing() => OnDisappearing();
 
         internal override IEnumerable<Element> ChildElements => ToolbarItems;
 
@@ -150,7 +143,6 @@ namespace Xamarin.Forms
         NavigationPage Target => page.FindNavigationPage()
             ?? throw new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.");
 
-        public IReadOnlyList<Page> NavigationStack => page.FindNavigationPage()?.Stack.ToList() ?? new List<Page>();
         public Task PushAsync(Page page) => Target.Push(page);
         public Task<Page> PopAsync() => Target.Pop();
         public void InsertPageBefore(Page page, Page before) => Target.InsertBefore(page, before);
@@ -183,11 +175,9 @@ namespace Xamarin.Forms
         }
 
         public Page CurrentPage => Stack.LastOrDefault();
-        public Page RootPage => Stack.FirstOrDefault();
 
         internal Task Push(Page page)
         {
-            CurrentPage?.SendDisappearing();
             Stack.Add(page);
             Adopt(page);
             page.SendAppearing();
@@ -200,7 +190,6 @@ namespace Xamarin.Forms
                 return Task.FromResult<Page>(null);
             var popped = CurrentPage;
             Stack.Remove(popped);
-            popped.SendDisappearing();
             CurrentPage.SendAppearing();
             return Task.FromResult(popped);
         }
@@ -264,7 +253,6 @@ namespace Xamarin.Forms
         }
 
         public IList<T> Children { get; }
-        public event EventHandler CurrentPageChanged;
 
         // A tab becoming current is shown.
         public T CurrentPage
@@ -277,7 +265,6 @@ namespace Xamarin.Forms
                 currentPage = value;
                 if (shown)
                     value?.SendAppearing();
-                CurrentPageChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -113,13 +113,12 @@ namespace Xamarin.Forms
 
     [Flags]
     public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     public enum StackOrientation { Vertical, Horizontal }
     [Flags]
-    public enum AbsoluteLayoutFlags { None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8, PositionProportional = 3, SizeProportional = 12, All = 15 }
+    public enum AbsoluteLayoutFlags { None = 0, PositionProportional = 3, All = 15 }
     public enum SeparatorVisibility { Default, None }
     public enum Aspect { AspectFit, AspectFill, Fill }
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
+    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop }
 
     public abstract class ImageSource : Element
     {
@@ -149,8 +148,6 @@ namespace Xamarin.Forms
         public static Keyboard Default { get; } = new Keyboard();
         public static Keyboard Text { get; } = new Keyboard();
         public static Keyboard Numeric { get; } = new Keyboard();
-        public static Keyboard Email { get; } = new Keyboard();
-        public static Keyboard Telephone { get; } = new Keyboard();
     }
 
     // OnPlatform and OnIdiom resolve for Device.RuntimePlatform and Device.Idiom.
@@ -239,8 +236,6 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static void Init() => IsInitialized = true;
+        public static void Init() { }
     }
 }
