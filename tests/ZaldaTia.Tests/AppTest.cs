@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
 using TCWcfServices;
@@ -23,6 +24,18 @@ namespace ZaldaTia.Tests
         protected string Address;
         protected string Outbox => Path.Combine(folder, "outbox");
         protected App App;
+
+        // The seed (seed.json beside the test assembly, read once) and its calendar: weekly offs, holidays (a month and a
+        // day, in every year), and working days, which are neither.
+        protected static readonly JObject Seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+        static readonly HashSet<string> WeeklyOffs = Seed["weeklyOffs"].Select(w => (string)w).ToHashSet();
+        static readonly HashSet<(int, int)> Holidays = Seed["holidays"].Select(h => ((int)h["month"], (int)h["day"])).ToHashSet();
+        protected static bool WeeklyOff(DateTime day) => WeeklyOffs.Contains(day.DayOfWeek.ToString());
+        protected static bool Holiday(DateTime day) => Holidays.Contains((day.Month, day.Day));
+        protected static bool Working(DateTime day) => !WeeklyOff(day) && !Holiday(day);
+
+        // A date as the app and the server write it.
+        protected static string Mdy(DateTime day) => day.ToString("MM'/'dd'/'yyyy");
 
         public async Task InitializeAsync()
         {
@@ -108,7 +121,7 @@ namespace ZaldaTia.Tests
         // Behind the licence check: the server's login answer, and MainPage built from it as LoginViewModel does.
         protected async Task<MainPage> LogIn(string userId, string password)
         {
-            var answer = await DataService.getDataFromService(Address, "UserAuthneticate/json?username=" + userId + "&pass=" + password);
+            var answer = await Call("UserAuthneticate/json?username=" + userId + "&pass=" + password);
             var e = JsonConvert.DeserializeObject<EmployeeBasicDetails>(answer.Substring(1, answer.Length - 2));
             Assert.Equal("License Failed", e.LicenseExpiryFlag);
             var main = new MainPage(e.LevelID, e.EmployeeCodeID, e.EmployeeName, string.IsNullOrEmpty(e.UserGroupName) ? "IndividualUsers" : e.UserGroupName,
@@ -117,6 +130,27 @@ namespace ZaldaTia.Tests
             App.MainPage = main;
             return main;
         }
+
+        // A request to the server, as the app sends it.
+        protected Task<string> Call(string query) => DataService.getDataFromService(Address, query);
+
+        // Set-up, as the applicant's other session would: a CL (reason Wedding), its id; an on-duty from 09:00 AM, its id.
+        protected async Task<string> ApplyLeave(int autoId, DateTime from, DateTime to)
+        {
+            Assert.Contains("Alert_LeaveApplicationSaved", await Call($"LeaveApplicationAdd/json?EmployeeID={autoId}&LeaveStartDate={Mdy(from)}&LeaveEndDate={Mdy(to)}&LeaveType=Leave&LeaveTypeId=1&Reason=Wedding"));
+            return (string)JArray.Parse(await Call($"LeaveDetails/json?Empautoid={autoId}"))[0]["LeaveAppID"];
+        }
+        protected async Task<string> ApplyOnDuty(int autoId, DateTime day, string reason, string outTime = "06:00 PM")
+        {
+            Assert.Contains("Success", await Call($"InsertODEntry/json?EmpAutoId={autoId}&inTime=09:00 AM&outTime={outTime}&reason={Uri.EscapeDataString(reason)}&FrmDate={day:yyyy'/'MM'/'dd}&ToDate={day:yyyy'/'MM'/'dd}"));
+            return (string)JArray.Parse(await Call($"GetIndividualEmployeeOnDutyDetails/json?Empautoid={autoId}"))[0]["OndutyID"];
+        }
+
+        // Set-up: an approver's Save, as the approvals pages send it.
+        protected async Task ApproveLeave(int approver, string id, string remarks) =>
+            Assert.Contains("Alert_LeaveSanctionApplicationSaved", await Call($"GetbulkLeaveApprovalDetails/json?empApprovalAutoID={approver}&LeaveApplication_Id={id}&calledBy=Save&Remarks={remarks}"));
+        protected async Task ApproveOnDuty(int approver, string id, string remarks) =>
+            Assert.Contains("Alert_OndutyApplicationsavedSanction", await Call($"savebulkOndutyApproval/json?empAutoID={approver}&odID={id}&calledBy=Save&strRemarks={remarks}"));
 
         // The user's choice in the master menu.
         protected static void Menu(MainPage main, string entry)

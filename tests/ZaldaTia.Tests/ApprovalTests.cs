@@ -1,6 +1,5 @@
 // Jobs: approvals: counts, lists, bulk and single approve, forward or reject (issue 9), from My Approvals.
 using Messier16.Forms.Controls;
-using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -11,18 +10,13 @@ namespace ZaldaTia.Tests;
 
 public class ApprovalTests : AppTest
 {
-    static readonly HashSet<(int, int)> Holidays = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["holidays"]
-        .Select(h => ((int)h["month"], (int)h["day"])).ToHashSet();
-
     // Working days of this year after today: staff without special rights may not apply for past days.
     static readonly DateTime[] Days = Enumerable.Range(1, 366).Select(i => DateTime.Today.AddDays(i))
-        .Where(d => d.Year == DateTime.Today.Year && d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday && !Holidays.Contains((d.Month, d.Day))).ToArray();
+        .Where(d => d.Year == DateTime.Today.Year && Working(d)).ToArray();
 
     static readonly Dictionary<string, string> Password = new() { ["1001"] = "arun123", ["1002"] = "meera123", ["1003"] = "rajesh123", ["1004"] = "admin123", ["1005"] = "kavya123" };
     const string Saved = "Leave approval request saved", CompOffSaved = "Comp Off Requisition saved Successfully";
     const string LeaveP = "leavependingCount", LeaveF = "leaveforwCount", OdP = "ODpendingCount", CompOffP = "COffpendingCount";
-
-    static string Mdy(DateTime d) => d.ToString("MM'/'dd'/'yyyy");
 
     static string Text(Element page, string name) => Find<Label>(page, name).Text;
 
@@ -221,7 +215,7 @@ public class ApprovalTests : AppTest
         var bulk = await Tile("1002", "02 00 00 00 00 00 03 00 01", LeaveP);
         // Meanwhile the applicant withdraws the second one on their own phone: no one may approve it now.
         var id = ((SelectableItemWrapper<ApprovalData>)List(bulk).ItemsSource.Cast<object>().ElementAt(1)).Item.LeaveId;
-        Assert.Contains("\"1\"", await DataService.getDataFromService(Address, "LeaveApplicationDeletion/json?empAutoID=101&leaveAppID=" + id));
+        Assert.Contains("\"1\"", await Call("LeaveApplicationDeletion/json?empAutoID=101&leaveAppID=" + id));
         await Row(bulk, 1);
         await Alert("You dont have previlege to approve this record");
         await Until(() => Shown == bulk, "the list again");

@@ -1,6 +1,5 @@
 // Jobs: my calendar, a date's details, reports (issue 10), for Kavya Rao (1005): the seed's punches, weekly offs and
 // holidays, and an approved leave (CL) and on-duty made through the server's own operations.
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using XamForms.Controls;
 using Xunit;
@@ -10,17 +9,13 @@ namespace ZaldaTia.Tests
 {
     public class CalendarReportTests : AppTest
     {
-        static readonly JObject Seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
         static readonly DateTime Today = DateTime.Today;
         // The month with the leave and the on-duty: the previous one, or January when that is in another year.
         static readonly DateTime Month = Today.Month > 1 ? new DateTime(Today.Year, Today.Month, 1).AddMonths(-1) : new DateTime(Today.Year, 1, 1);
         DateTime leave = DateTime.MinValue, onDuty = DateTime.MinValue;
 
-        static bool Holiday(DateTime d) => Seed["holidays"].Any(h => (int)h["month"] == d.Month && (int)h["day"] == d.Day);
-        static bool Off(DateTime d) => Seed["weeklyOffs"].Any(w => (string)w == d.DayOfWeek.ToString());
-        static bool Punched(DateTime d) => !Holiday(d) && !Off(d) &&
+        static bool Punched(DateTime d) => Working(d) &&
             Seed["punches"].Where(p => (string)p["employee"] == "1005").SelectMany(p => p["dayOffsets"]).Any(o => Today.AddDays((int)o) == d);
-        static string Mdy(DateTime d) => d.ToString("MM'/'dd'/'yyyy");
         static IEnumerable<DateTime> Range(DateTime from, DateTime to) =>
             Enumerable.Range(0, Math.Max(0, (int)((to > Today ? Today : to) - from).TotalDays + 1)).Select(i => from.AddDays(i));
         static IEnumerable<DateTime> MonthOf(DateTime first) => Range(first, first.AddMonths(1).AddDays(-1));
@@ -30,28 +25,22 @@ namespace ZaldaTia.Tests
             d == leave ? new[] { "CL", "--:--", "--:--", "" }
             : d == onDuty ? new[] { "OD", "09:00 AM", "06:00 PM", "09:00" }
             : Holiday(d) ? new[] { "H", "--:--", "--:--", "" }
-            : Off(d) ? new[] { "W", "--:--", "--:--", "" }
+            : WeeklyOff(d) ? new[] { "W", "--:--", "--:--", "" }
             : Punched(d) ? new[] { "P", "08:55 AM", "06:10 PM", "09:15" }
             : new[] { "A", "--:--", "--:--", "" };
 
         static string Count(IEnumerable<string[]> days, params string[] statuses) => days.Count(d => statuses.Contains(d[0])).ToString("0.0");
-
-        Task<string> Call(string operation) => DataService.getDataFromService(Address, operation);
 
         // Set-up: a day's CL leave and a day's on-duty for 1005 in Month, each approved in one step by 1002, as the
         // leave, on-duty and approval pages send them. The two latest working days there without a punch (in the first
         // days of January the active year has none yet: then there is nothing to make).
         async Task LeaveAndOnDuty()
         {
-            var free = MonthOf(Month).Where(d => !Holiday(d) && !Off(d) && !Punched(d)).OrderByDescending(d => d).ToArray();
+            var free = MonthOf(Month).Where(d => Working(d) && !Punched(d)).OrderByDescending(d => d).ToArray();
             if (free.Length < 2) return;
             (leave, onDuty) = (free[0], free[1]);
-            Assert.Contains("Alert_LeaveApplicationSaved", await Call($"LeaveApplicationAdd/json?EmployeeID=105&LeaveStartDate={Mdy(leave)}&LeaveEndDate={Mdy(leave)}&LeaveType=Leave&YearSettingID=1&LeaveTypeId=1&Reason=Family"));
-            var id = JArray.Parse(await Call("LeaveDetails/json?Empautoid=105&Leavefrom=01/01/1900&Leaveto=01/01/1900"))[0]["LeaveAppID"];
-            Assert.Contains("Alert_LeaveSanctionApplicationSaved", await Call($"GetbulkLeaveApprovalDetails/json?empApprovalAutoID=102&LeaveApplication_Id={id}&Remarks=ok&usergroup=Manager&calledBy=Save"));
-            Assert.Contains("Success", await Call($"InsertODEntry/json?EmpAutoId=105&inTime=09:00 AM&outTime=06:00 PM&reason=Audit&FrmDate={Mdy(onDuty)}&ToDate={Mdy(onDuty)}"));
-            id = JArray.Parse(await Call("GetIndividualEmployeeOnDutyDetails/json?Empautoid=105&Leavefrom=01/01/1900&Leaveto=01/01/1900"))[0]["OndutyID"];
-            Assert.Contains("Alert_OndutyApplicationsavedSanction", await Call($"savebulkOndutyApproval/json?empAutoID=102&odID={id}&calledBy=Save&strRemarks=ok"));
+            await ApproveLeave(102, await ApplyLeave(105, leave, leave), "ok");
+            await ApproveOnDuty(102, await ApplyOnDuty(105, onDuty, "Audit"), "ok");
         }
 
         async Task<(MyCaledar, Calendar)> OpenCalendar()

@@ -1,5 +1,4 @@
 // Jobs: menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts (issue 6).
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.View;
@@ -82,22 +81,17 @@ namespace ZaldaTia.Tests
         {
             // Arun (1001) per the seed: a punch on each working day of the month so far, but today and the offsets -5, -13, -21, ...
             var today = DateTime.Today;
-            var holidays = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["holidays"]
-                .Select(h => new DateTime(today.Year, (int)h["month"], (int)h["day"])).ToList();
             decimal present = 0, absent = 0, leave = 0;
             DateTime? unpunched = null;
             for (var d = new DateTime(today.Year, today.Month, 1); d <= today; d = d.AddDays(1))
             {
-                if (d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday || holidays.Contains(d)) continue;
+                if (!Working(d)) continue;
                 int offset = (d - today).Days;
                 if (offset < 0 && (offset + 5) % 8 != 0) present++; else { absent++; unpunched = d; }
             }
             if (unpunched is DateTime day) // an approved day of leave on it (set up on the server, as the leave pages would)
             {
-                string date = day.ToString("MM/dd/yyyy");
-                await DataService.getDataFromService(Address, "LeaveApplicationAdd/json?EmployeeID=101&LeaveStartDate=" + date + "&LeaveEndDate=" + date + "&LeaveType=Leave&LeaveTypeId=1&Reason=x");
-                var list = await DataService.getDataFromService(Address, "LeaveDetails/json?EmpCodeId=1001&Empautoid=101&Leavefrom=01/01/1900&Leaveto=01/01/1900");
-                await DataService.getDataFromService(Address, "GetbulkLeaveApprovalDetails/json?LeaveApplication_Id=" + JArray.Parse(list).Single()["LeaveAppID"] + "&empApprovalAutoID=104&calledBy=Save&Remarks=ok");
+                await ApproveLeave(104, await ApplyLeave(101, day, day), "ok");
                 (leave, absent) = (1, absent - 1);
             }
 

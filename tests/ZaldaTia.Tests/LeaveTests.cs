@@ -1,6 +1,5 @@
 // Jobs: leave: list and search, apply, view and delete, quota (issue 7), on the Leave tab of Leave & Onduty.
 using System.Collections.Specialized;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.CustomControls;
@@ -12,17 +11,12 @@ namespace ZaldaTia.Tests
     public class LeaveTests : AppTest
     {
         const string First = "First half", Second = "Second half";
-        static readonly HashSet<(int, int)> Holidays = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["holidays"]
-            .Select(h => ((int)h["month"], (int)h["day"])).ToHashSet();
-
-        static bool Working(DateTime d) => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday && !Holidays.Contains((d.Month, d.Day));
 
         // This year's working days; in its first weeks those after today (a date picker shows today: picking it changes nothing).
         static readonly DateTime[] Year = Enumerable.Range(0, 366).Select(i => new DateTime(DateTime.Today.Year, 1, 1).AddDays(i))
             .Where(d => d.Year == DateTime.Today.Year && Working(d)).ToArray();
         static readonly DateTime[] Days = Year.Where(d => Year[20] < DateTime.Today || d > DateTime.Today).ToArray();
 
-        static string Mdy(DateTime d) => d.ToString("MM'/'dd'/'yyyy");
         static string Text(Element page, string name) => Find<Label>(page, name).Text;
         static string Said(Element page) => string.Join(" ", All(page).OfType<Label>().Select(l => l.Text).Where(t => t is { Length: > 0 }));
         static void Pick(Element page, string name, string item) => Find<Picker>(page, name).SelectedItem = item;
@@ -49,16 +43,6 @@ namespace ZaldaTia.Tests
             Tap(WithText(list, "Add"));
             return UntilShown<LeaveApplicationAdd>();
         }
-
-        // Set-up: an application made by another session of the employee (its id), an approver's Save.
-        Task<string> Call(string query) => DataService.getDataFromService(Address, query);
-        async Task<string> Applied(int autoId, DateTime from, DateTime to)
-        {
-            Assert.Contains("Saved", await Call($"LeaveApplicationAdd/json?EmployeeID={autoId}&LeaveStartDate={Mdy(from)}&LeaveEndDate={Mdy(to)}&LeaveType=Leave&LeaveTypeId=1&Reason=Wedding"));
-            return (string)JArray.Parse(await Call($"LeaveDetails/json?Empautoid={autoId}"))[0]["LeaveAppID"];
-        }
-        async Task Approve(int approver, string id, string remarks) =>
-            Assert.Contains("Saved", await Call($"GetbulkLeaveApprovalDetails/json?empApprovalAutoID={approver}&LeaveApplication_Id={id}&calledBy=Save&Remarks={remarks}"));
 
         // After Reset, the user fills the form; the server counts (or refuses) the days.
         static async Task Fill(LeaveApplicationAdd add, DateTime from, DateTime to, string type = "CL", string fromSession = First, string toSession = Second, string category = "Leave")
@@ -96,9 +80,9 @@ namespace ZaldaTia.Tests
         {
             var list = await OpenLeave();
             Assert.Equal("No records found", Text(list, "lblAlert"));
-            await Applied(105, Days[0], Days[1]);
-            await Applied(105, Days[5], Days[5]);
-            await Applied(101, Days[2], Days[2]);
+            await ApplyLeave(105, Days[0], Days[1]);
+            await ApplyLeave(105, Days[5], Days[5]);
+            await ApplyLeave(101, Days[2], Days[2]);
             Find<ListView>(list, "lvLeaveApp").BeginRefresh();
             string row5 = $"CL / Leave Pending {Mdy(Days[5])} - {Mdy(Days[5])} 1.0 day(s)";
             await Until(() => Rows(list) == $"{row5}, CL / Leave Pending {Mdy(Days[0])} - {Mdy(Days[1])} 2.0 day(s)", "refresh");
@@ -131,10 +115,10 @@ namespace ZaldaTia.Tests
         [Fact]
         public async Task View_shows_the_approvers_trail_and_delete_removes_a_pending_one()
         {
-            var approved = await Applied(101, Days[0], Days[1]);
-            await Applied(101, Days[7], Days[7]);
-            await Approve(102, approved, "Ok from me");
-            await Approve(103, approved, "Approved");
+            var approved = await ApplyLeave(101, Days[0], Days[1]);
+            await ApplyLeave(101, Days[7], Days[7]);
+            await ApproveLeave(102, approved, "Ok from me");
+            await ApproveLeave(103, approved, "Approved");
             var list = await OpenLeave(true);
             async Task<LeaveApplicationView> Open(string status)
             {
@@ -203,7 +187,7 @@ namespace ZaldaTia.Tests
             await Fill(add, friday.AddDays(1), friday.AddDays(3));
             await Alert("You are selecting weekly off in from date");
             var holiday = Enumerable.Range(1, 360).Select(i => new DateTime(DateTime.Today.Year, 1, 1).AddDays(i))
-                .First(d => Holidays.Contains((d.Month, d.Day)) && Working(d.AddDays(-1)));
+                .First(d => Holiday(d) && Working(d.AddDays(-1)));
             await Fill(add, holiday.AddDays(-1), holiday);
             await Alert("You are selecting holiday");
             Assert.DoesNotContain(Page.Alerts, a => a.Contains("not defined")); // nor when the app clears its category
@@ -253,7 +237,7 @@ namespace ZaldaTia.Tests
         [Fact]
         public async Task The_server_refuses_more_than_available_overlaps_and_other_years()
         {
-            await Applied(105, Days[10], Days[10]);
+            await ApplyLeave(105, Days[10], Days[10]);
             var add = await OpenAdd(await OpenLeave());
             await Fill(add, Days[0], Days[6], "SL");
             Assert.Equal("7", await Counted(add));

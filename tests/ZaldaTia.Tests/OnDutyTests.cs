@@ -1,5 +1,4 @@
 // Jobs: on-duty: list and search, apply, view and delete (issue 8), on the Onduty tab of Leave & Onduty.
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.CustomControls;
@@ -14,11 +13,9 @@ namespace ZaldaTia.Tests
 
         static DateTime[] WorkingDays()
         {
-            var holidays = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["holidays"]
-                .Select(h => ((int)h["month"], (int)h["day"])).ToHashSet();
             var today = DateTime.Today;
             return Enumerable.Range(0, 366).Select(i => new DateTime(today.Year, 1, 1).AddDays(i))
-                .Where(d => d.Year == today.Year && d != today && d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday && !holidays.Contains((d.Month, d.Day)))
+                .Where(d => d.Year == today.Year && d != today && Working(d))
                 .OrderBy(d => Math.Abs((d - today).TotalDays)).ToArray();
         }
 
@@ -47,23 +44,13 @@ namespace ZaldaTia.Tests
             await Until(() => view.ItemsSource != old, "the list reloaded");
         }
 
-        // An entry made on the server, as another session of the user would (set-up).
-        async Task Entry(int autoId, DateTime day, string reason, string outTime = "06:00 PM") =>
-            Assert.Contains("Success", await DataService.getDataFromService(Address, $"InsertODEntry/json?EmpAutoId={autoId}&inTime=09:00 AM&outTime={outTime}&reason={Uri.EscapeDataString(reason)}&FrmDate={day:yyyy'/'MM'/'dd}&ToDate={day:yyyy'/'MM'/'dd}"));
-
-        // An approver's Save, as the approvals pages send it (set-up).
-        async Task Approve(int approver, string id, string remarks) =>
-            Assert.Contains("Alert_OndutyApplicationsavedSanction", await DataService.getDataFromService(Address, $"savebulkOndutyApproval/json?empAutoID={approver}&odID={id}&calledBy=Save&strRemarks={remarks}"));
-
-        static string Mdy(DateTime d) => d.ToString("MM'/'dd'/'yyyy");
-
         [Fact]
         public async Task The_list_shows_my_entries_and_search_narrows_them_and_reset_shows_all()
         {
             var d = Days.Take(3).OrderBy(x => x).ToArray();
             foreach (var (day, i) in d.Select((x, i) => (x, i)))
-                await Entry(105, day, "Client visit " + i);
-            await Entry(101, d[0], "Not mine");
+                await ApplyOnDuty(105, day, "Client visit " + i);
+            await ApplyOnDuty(101, d[0], "Not mine");
             var list = await OpenOnduty("1005", "kavya123");
             var rows = Rows(list);
             Assert.Equal(3, rows.Count);
@@ -90,7 +77,7 @@ namespace ZaldaTia.Tests
             Assert.False(Find<ListView>(list, "lvOD").IsVisible);
 
             var day = Days[0];
-            await Entry(105, day, "Audit");
+            await ApplyOnDuty(105, day, "Audit");
             await Reloaded(list, () => Find<ListView>(list, "lvOD").BeginRefresh());
             Assert.Equal(Mdy(day) + " -  " + Mdy(day) + " | Pending | 09:00 AM -  06:00 PM | Audit", Assert.Single(Rows(list)));
             Assert.False(Find<Label>(list, "lblAlert").IsVisible);
@@ -149,7 +136,7 @@ namespace ZaldaTia.Tests
         public async Task Apply_refuses_missing_dates_a_wrong_order_no_reason_and_an_overlap()
         {
             var day = Days[0];
-            await Entry(105, day, "Earlier entry", "12:00 PM");
+            await ApplyOnDuty(105, day, "Earlier entry", "12:00 PM");
             var list = await OpenOnduty("1005", "kavya123");
             var add = await Fill(list, null, null, new TimeSpan(9, 0, 0), new TimeSpan(17, 0, 0), "Training");
             var save = Find<Button>(add, "btnSave");
@@ -204,8 +191,8 @@ namespace ZaldaTia.Tests
         public async Task View_shows_a_pending_entry_and_delete_asks_then_removes_it()
         {
             var (a, b) = (Days[0], Days[1]);
-            await Entry(105, a, "Keep");
-            await Entry(105, b, "Drop");
+            await ApplyOnDuty(105, a, "Keep");
+            await ApplyOnDuty(105, b, "Drop");
             var list = await OpenOnduty("1005", "kavya123");
             var view = await Open(list, "Drop");
             Assert.Equal(Mdy(b), Find<Label>(view, "lblFromDateValue").Text);
@@ -229,10 +216,10 @@ namespace ZaldaTia.Tests
         [Fact]
         public async Task View_shows_the_approvers_comments_once_it_has_moved_on_and_no_delete()
         {
-            await Entry(101, Days[0], "Vendor demo");
+            await ApplyOnDuty(101, Days[0], "Vendor demo");
             var list = await OpenOnduty("1001", "arun123");
             string id = Find<ListView>(list, "lvOD").ItemsSource.Cast<OnDutyItems>().Single().OndutyID;
-            await Approve(102, id, "Fine");
+            await ApproveOnDuty(102, id, "Fine");
             var view = await Open(list, "Vendor demo");
             Assert.False(Find<Grid>(view, "grdDelete").IsVisible);
             Assert.True(Find<Grid>(view, "SLfwComments").IsVisible);
@@ -242,7 +229,7 @@ namespace ZaldaTia.Tests
 
             Tap(Find<Image>(view, "CloseImage"));
             await Until(() => Shown == list, "the popup closed");
-            await Approve(103, id, "Go ahead");
+            await ApproveOnDuty(103, id, "Go ahead");
             view = await Open(list, "Vendor demo");
             Assert.True(Find<Grid>(view, "SLsaComments").IsVisible);
             Assert.Equal("Rajesh Iyer", Find<Label>(view, "lblSanctioningAuthority").Text);
