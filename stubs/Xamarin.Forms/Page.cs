@@ -19,11 +19,7 @@ namespace Xamarin.Forms
             current = this;
         }
 
-        public static Application Current
-        {
-            get => current;
-            set => current = value;
-        }
+        public static Application Current => current;
 
         public Page MainPage
         {
