@@ -326,6 +326,7 @@ namespace ZaldaTia.View
                     LoadAttendanceDetails(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
                     dpFromDate.Date.ToString("MM/dd/yyyy"), dpToDate.Date.ToString("MM/dd/yyyy"));
                 }
+                lvreports.IsRefreshing = false;
             }
             catch (Exception ex)
             {

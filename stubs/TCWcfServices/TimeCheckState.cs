@@ -706,7 +706,7 @@ public class TimeCheckState
 
     static string Hm(TimeSpan t) => DateTime.MinValue.Add(t).ToString("hh:mm tt", Inv);
 
-    static string Hms(TimeSpan t) => DateTime.MinValue.Add(t).ToString("hh:mm:ss tt", Inv);
+    static string Hms(TimeSpan t) => DateTime.MinValue.Add(t).ToString("HH:mm:ss", Inv);
 
     // A number without trailing zeros, so that none reads "0.0" where the app compares with "0".
     static decimal Num(decimal d) => decimal.Parse(d.ToString("0.##", Inv), Inv);

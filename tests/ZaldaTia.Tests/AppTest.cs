@@ -134,10 +134,10 @@ namespace ZaldaTia.Tests
         // A request to the server, as the app sends it.
         protected Task<string> Call(string query) => DataService.getDataFromService(Address, query);
 
-        // Set-up, as the applicant's other session would: a CL (reason Wedding), its id; an on-duty from 09:00 AM, its id.
-        protected async Task<string> ApplyLeave(int autoId, DateTime from, DateTime to)
+        // Set-up, as the applicant's other session would: a CL (reason Wedding unless given), its id; an on-duty from 09:00 AM, its id.
+        protected async Task<string> ApplyLeave(int autoId, DateTime from, DateTime to, string reason = "Wedding")
         {
-            Assert.Contains("Alert_LeaveApplicationSaved", await Call($"LeaveApplicationAdd/json?EmployeeID={autoId}&LeaveStartDate={Mdy(from)}&LeaveEndDate={Mdy(to)}&LeaveType=Leave&LeaveTypeId=1&Reason=Wedding"));
+            Assert.Contains("Alert_LeaveApplicationSaved", await Call($"LeaveApplicationAdd/json?EmployeeID={autoId}&LeaveStartDate={Mdy(from)}&LeaveEndDate={Mdy(to)}&LeaveType=Leave&LeaveTypeId=1&Reason={reason}"));
             return (string)JArray.Parse(await Call($"LeaveDetails/json?Empautoid={autoId}"))[0]["LeaveAppID"];
         }
         protected async Task<string> ApplyOnDuty(int autoId, DateTime day, string reason, string outTime = "06:00 PM")

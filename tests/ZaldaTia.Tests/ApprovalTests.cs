@@ -10,9 +10,10 @@ namespace ZaldaTia.Tests;
 
 public class ApprovalTests : AppTest
 {
-    // Working days of this year after today: staff without special rights may not apply for past days.
-    static readonly DateTime[] Days = Enumerable.Range(1, 366).Select(i => DateTime.Today.AddDays(i))
-        .Where(d => d.Year == DateTime.Today.Year && Working(d)).ToArray();
+    // Working days of this year other than today, nearest first: the records are set up on the server, which takes past days.
+    static readonly DateTime[] Days = Enumerable.Range(0, 366).Select(i => new DateTime(DateTime.Today.Year, 1, 1).AddDays(i))
+        .Where(d => d.Year == DateTime.Today.Year && d != DateTime.Today && Working(d))
+        .OrderBy(d => Math.Abs((d - DateTime.Today).TotalDays)).ToArray();
 
     static readonly Dictionary<string, string> Password = new() { ["1001"] = "arun123", ["1002"] = "meera123", ["1003"] = "rajesh123", ["1004"] = "admin123", ["1005"] = "kavya123" };
     const string Saved = "Leave approval request saved", CompOffSaved = "Comp Off Requisition saved Successfully";
@@ -34,29 +35,9 @@ public class ApprovalTests : AppTest
         return Shown;
     }
 
-    // A day's CL, or on duty from 10:00 AM to 01:00 PM.
-    async Task Apply(string user, DateTime day, string reason, bool od = false)
-    {
-        var add = await Add(user, od ? 1 : 0);
-        Find<DatePickerCtrl>(add, od ? "dpFromdate" : "dpFromDate").Date = day;
-        Find<DatePickerCtrl>(add, "dpToDate").Date = day;
-        if (od)
-            (Find<TimePicker>(add, "tpfrmTime").Time, Find<TimePicker>(add, "tptoTime").Time) = (new TimeSpan(10, 0, 0), new TimeSpan(13, 0, 0));
-        else
-        {
-            Find<Picker>(add, "ddlleavegroup").SelectedItem = "Leave";
-            await Until(() => Find<Picker>(add, "ddlLeaveType").Items.Contains("CL"), "the leave types");
-            Find<Picker>(add, "ddlLeaveType").SelectedItem = "CL";
-            await Until(() => !string.IsNullOrEmpty(Text(add, "lblAvailableLeavesvalue")), "the available leaves");
-            Find<Picker>(add, "ddlfrmsession").SelectedItem = "First half";
-            Find<Picker>(add, "ddlTosession").SelectedItem = "Second half";
-            await Until(() => Text(add, "lblNoDaysvalue") == "1", "the days applied");
-        }
-        Find<Editor>(add, "txtReason").Text = reason;
-        Tap(Find<Button>(add, "btnSave"));
-        await Alert(od ? "OnDuty entry saved successfully" : "Leave application saved");
-        await Until(() => Shown != add, "the list again");
-    }
+    // A day's CL, or a day on duty, as the applicant's Add page sends it.
+    Task Apply(int autoId, DateTime day, string reason, bool od = false) =>
+        od ? ApplyOnDuty(autoId, day, reason) : ApplyLeave(autoId, day, day, reason);
 
     // My Approvals from the menu, once it shows these counts.
     async Task<Myapproval> Approvals(string user, string counts)
@@ -131,8 +112,8 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task My_approvals_counts_each_queue_and_a_tile_opens_its_records()
     {
-        await Apply("1001", Days[0], "Family function");
-        await Apply("1001", Days[1], "Client visit", true);
+        await Apply(101, Days[0], "Family function");
+        await Apply(101, Days[1], "Client visit", true);
         await Approvals("1003", "01 00 00 01 00 00 02 00 01");
         var page = await Approvals("1002", "01 00 00 01 00 00 03 00 01");
         TapTile(page, LeaveF);
@@ -141,7 +122,7 @@ public class ApprovalTests : AppTest
 
         var bulk = await Tile(page, OdP);
         Assert.Equal(new[] { "Total Pending OD Records", "01 Nos." }, Texts(bulk, "lblleaveStatus", "lblleaveStatusCount"));
-        Assert.Equal($"Arun Kumar | 1001 | Duration : | {Mdy(Days[1])} 10:00 AM To {Mdy(Days[1])} 01:00 PM | Status : | Pending | Reason : | Client visit", Assert.Single(Rows(bulk)));
+        Assert.Equal($"Arun Kumar | 1001 | Duration : | {Mdy(Days[1])} 09:00 AM To {Mdy(Days[1])} 06:00 PM | Status : | Pending | Reason : | Client visit", Assert.Single(Rows(bulk)));
         Assert.True(Find<StackLayout>(bulk, "saveblog").IsVisible);
 
         bulk = await Tile("1002", "01 00 00 01 00 00 03 00 01", "CoffApprCount");
@@ -152,9 +133,9 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task Bulk_reject_and_approve_move_the_ticked_leave_on_but_not_unticked_or_uncommented()
     {
-        await Apply("1001", Days[0], "Family function");
-        await Apply("1005", Days[1], "Exam");
-        await Apply("1005", Days[2], "Trip");
+        await Apply(101, Days[0], "Family function");
+        await Apply(105, Days[1], "Exam");
+        await Apply(105, Days[2], "Trip");
         var bulk = await Tile("1002", "03 00 00 00 00 00 03 00 01", LeaveP);
         Tap(WithText(bulk, "Approve"));
         await Alert("Please select any one leave application(s) for approval");
@@ -174,7 +155,7 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task Bulk_approve_saves_on_duty_and_comp_off_which_adds_to_the_balance()
     {
-        await Apply("1005", Days[0], "Site survey", true);
+        await Apply(105, Days[0], "Site survey", true);
         var page = await Decide(await Tile("1002", "00 00 00 01 00 00 03 00 01", OdP), "Approve", "Fine", "OnDuty approval request saved", "00 00 00 00 00 01 03 00 01", "Site survey");
         page = await Decide(await Tile(page, CompOffP), "Approve", "Thanks", CompOffSaved, "00 00 00 00 00 01 02 00 02", "Support on the weekend");
         var bulk = await Tile(page, CompOffP);
@@ -190,8 +171,8 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task A_tapped_row_opens_the_single_page_with_the_options_of_the_approver_s_role()
     {
-        await Apply("1001", Days[0], "Family function");
-        await Apply("1005", Days[1], "Site survey", true);
+        await Apply(101, Days[0], "Family function");
+        await Apply(105, Days[1], "Site survey", true);
         Assert.Equal("approved reject", Options(await Row(await Tile("1003", "01 00 00 00 00 00 02 00 01", LeaveP), 0)));
         Assert.Equal("approved forward pending reject", Options(await Row(await Tile("1004", "01 00 00 01 00 00 03 00 01", LeaveP), 0)));
 
@@ -210,8 +191,8 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task The_single_page_refuses_a_record_not_mine_no_option_and_no_comment()
     {
-        await Apply("1001", Days[0], "Family function");
-        await Apply("1001", Days[1], "Wedding");
+        await Apply(101, Days[0], "Family function");
+        await Apply(101, Days[1], "Wedding");
         var bulk = await Tile("1002", "02 00 00 00 00 00 03 00 01", LeaveP);
         // Meanwhile the applicant withdraws the second one on their own phone: no one may approve it now.
         var id = ((SelectableItemWrapper<ApprovalData>)List(bulk).ItemsSource.Cast<object>().ElementAt(1)).Item.LeaveId;
@@ -232,7 +213,7 @@ public class ApprovalTests : AppTest
     [Fact]
     public async Task Staff_leave_forwarded_then_approved_shows_approved_with_both_comments()
     {
-        await Apply("1001", Days[0], "Family function");
+        await Apply(101, Days[0], "Family function");
         await Decide(await Tile("1002", "01 00 00 00 00 00 03 00 01", LeaveP), "Approve", "Looks fine", Saved, "00 01 00 00 00 00 03 00 01", "Family function");
         await Decide(await Tile("1003", "00 01 00 00 00 00 02 00 01", LeaveF), "Approve", "Enjoy", Saved, "00 00 01 00 00 00 02 00 01", "Family function");
 

@@ -153,6 +153,7 @@ namespace ZaldaTia.Tests
             list.BeginRefresh();
             await Until(() => list.IsVisible, "the rows again");
             Assert.Equal(Mdy(Today) + " | P | 10:15 AM | 04:30 PM | 06:15 | 75 | 90", Assert.Single(Rows(page)));
+            Assert.False(list.IsRefreshing);
         }
     }
 }

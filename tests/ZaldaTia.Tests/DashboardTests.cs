@@ -117,11 +117,13 @@ namespace ZaldaTia.Tests
             Assert.True(Visible(clockIn));
             Assert.False(Visible(clockOut));
 
+            var tapped = DateTime.Now.TimeOfDay;
             Tap(clockIn);
             await Alert("Are you sure to, Clock In");
             await Alert("Clock In punch has been send successfully");
             await Until(() => Under(dashboard, "Clock In Time") != "-", "the clock-in time");
             Assert.Matches(@"^\d\d:\d\d:\d\d$", Under(dashboard, "Clock In Time"));
+            Assert.InRange(TimeSpan.Parse(Under(dashboard, "Clock In Time")), tapped - TimeSpan.FromSeconds(1), DateTime.Now.TimeOfDay); // 24-hour
             Assert.Equal("Near 12.9716 77.5946", Under(dashboard, "Clock In Location"));
             Assert.Equal("-", Under(dashboard, "Clock Out Time"));
             Assert.False(Visible(clockIn));

@@ -99,6 +99,9 @@ namespace ZaldaTia.Tests
             Dates(list, Days[2], Days[4]);
             Tap(search);
             await Until(() => Find<Label>(list, "lblAlert").IsVisible, "no records");
+            Tap(WithText(list, "Clear"));
+            Find<ListView>(list, "lvLeaveApp").BeginRefresh();
+            await Until(() => Rows(list) == $"{row5}, CL / Leave Pending {Mdy(Days[0])} - {Mdy(Days[1])} 2.0 day(s)", "all rows after Clear");
         }
 
         [Fact]

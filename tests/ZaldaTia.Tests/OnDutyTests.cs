@@ -235,6 +235,8 @@ namespace ZaldaTia.Tests
             Assert.Equal("Rajesh Iyer", Find<Label>(view, "lblSanctioningAuthority").Text);
             Assert.Equal("Go ahead", Find<Label>(view, "lblSanctioningAuthorityComments").Text);
             Assert.Equal("Fine", Find<Label>(view, "lblReportingToComments").Text);
+            Tap(WithText(view, "Back"));
+            await Until(() => Shown == list, "the popup closed by Back");
         }
     }
 }

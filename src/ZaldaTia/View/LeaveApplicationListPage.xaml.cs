@@ -225,8 +225,8 @@ namespace ZaldaTia.View
 
         private void Tclear_Clicked(object sender, EventArgs e)
         {
-            dpFromDate.EnterText = "Select From";
-            dpToDate.EnterText = "Select From";
+            dpFromDate.EnterText = "From Date";
+            dpToDate.EnterText = "To Date";
         }
 
         private async void lvLeaveApp_Refreshing(object sender, EventArgs e)

@@ -189,7 +189,7 @@ namespace ZaldaTia.View
         }
         private async void btnBack_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PopAsync();
+            await Navigation.PopPopupAsync();
         }
         private async void btnDelete_Clicked(object sender, EventArgs e)
         {
