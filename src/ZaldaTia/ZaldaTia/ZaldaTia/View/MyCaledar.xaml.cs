@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
+using Rg.Plugins.Popup.Extensions;
 using ZaldaTia.Model;
 using XamForms.Controls;
 using Xamarin.Forms;
@@ -117,7 +118,7 @@ namespace ZaldaTia.View
 
         async void Calendar_DateClicked(object sender, DateTimeEventArgs e)
         {
-            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new MyCalendarPopup(e.DateTime.ToString(strdateFormat)));
+            await Navigation.PushPopupAsync(new MyCalendarPopup(e.DateTime.ToString(strdateFormat)));
         }
 
         private void Calendar_InitializeComponent(string dateofjoin, int demo)
