@@ -7,14 +7,6 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
-namespace Rg.Plugins.Popup
-{
-    public static class Popup
-    {
-        public static void Init() { }
-    }
-}
-
 namespace Rg.Plugins.Popup.Pages
 {
     public class PopupPage : ContentPage

@@ -63,19 +63,11 @@ namespace Xamarin.Forms
 
     public sealed class BindableProperty
     {
-        BindableProperty(string propertyName, Type returnType, Type declaringType)
-        {
-            PropertyName = propertyName;
-            ReturnType = returnType;
-            DeclaringType = declaringType;
-        }
+        BindableProperty(string propertyName) { PropertyName = propertyName; }
 
         public string PropertyName { get; }
-        public Type ReturnType { get; }
-        public Type DeclaringType { get; }
 
-        public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null) =>
-            new BindableProperty(propertyName, returnType, declaringType);
+        public static BindableProperty Create(string propertyName) => new BindableProperty(propertyName);
     }
 
     public static class BindableObjectExtensions

@@ -12,13 +12,12 @@ namespace Xamarin.Forms
     public class Label : View
     {
         public string Text { get; set; }
-        public double FontSize { get; set; }
         public FontAttributes FontAttributes { get; set; }
     }
 
     public class Button : View
     {
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(Button));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command");
         ICommand command;
 
         public string Text { get; set; }
@@ -101,7 +100,7 @@ namespace Xamarin.Forms
             }
         }
 
-        public Keyboard Keyboard { get; set; } = Keyboard.Default;
+        public Keyboard Keyboard { get; set; }
         public string Placeholder { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
@@ -124,13 +123,10 @@ namespace Xamarin.Forms
     public class ActivityIndicator : View
     {
         public bool IsRunning { get; set; }
-        public Color Color { get; set; } = Color.Default;
+        public Color Color { get; set; }
     }
 
-    public class BoxView : View
-    {
-        public Color Color { get; set; } = Color.Default;
-    }
+    public class BoxView : View { }
 
     public class Picker : View
     {
@@ -181,7 +177,7 @@ namespace Xamarin.Forms
     {
         DateTime date = DateTime.Today;
 
-        public string Format { get; set; } = "d";
+        public string Format { get; set; }
         public event EventHandler<DateChangedEventArgs> DateSelected;
 
         // The user's choice of a date; a change raises DateSelected.
@@ -207,7 +203,7 @@ namespace Xamarin.Forms
     {
         TimeSpan time;
 
-        public string Format { get; set; } = "t";
+        public string Format { get; set; }
 
         public TimeSpan Time
         {
@@ -237,7 +233,7 @@ namespace Xamarin.Forms
 
         public IEnumerable ItemsSource { get; set; }
         public DataTemplate ItemTemplate { get; set; }
-        public int RowHeight { get; set; } = -1;
+        public int RowHeight { get; set; }
         public bool HasUnevenRows { get; set; }
         public SeparatorVisibility SeparatorVisibility { get; set; }
         public bool IsPullToRefreshEnabled { get; set; }
@@ -317,16 +313,10 @@ namespace Xamarin.Forms
     public class MenuItem : Element
     {
         public string Text { get; set; }
-        public ICommand Command { get; set; }
         public event EventHandler Clicked;
 
         // The user's tap on the item.
-        public void Activate()
-        {
-            if (Command != null && Command.CanExecute(null))
-                Command.Execute(null);
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
+        public void Activate() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class ToolbarItem : MenuItem { }
@@ -339,6 +329,6 @@ namespace Xamarin.Forms
     public class Span
     {
         public string Text { get; set; }
-        public Color ForegroundColor { get; set; } = Color.Default;
+        public Color ForegroundColor { get; set; }
     }
 }

@@ -68,9 +68,9 @@ namespace Xamarin.Forms
     {
         public bool IsVisible { get; set; } = true;
         public bool IsEnabled { get; set; } = true;
-        public double HeightRequest { get; set; } = -1;
-        public double WidthRequest { get; set; } = -1;
-        public Color BackgroundColor { get; set; } = Color.Default;
+        public double HeightRequest { get; set; }
+        public double WidthRequest { get; set; }
+        public Color BackgroundColor { get; set; }
         public Style Style { get; set; }
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
         public bool Focus() => true;
@@ -88,8 +88,8 @@ namespace Xamarin.Forms
         }
 
         public Thickness Margin { get; set; }
-        public LayoutOptions HorizontalOptions { get; set; } = LayoutOptions.Fill;
-        public LayoutOptions VerticalOptions { get; set; } = LayoutOptions.Fill;
+        public LayoutOptions HorizontalOptions { get; set; }
+        public LayoutOptions VerticalOptions { get; set; }
         public IList<IGestureRecognizer> GestureRecognizers { get; }
 
         internal override IEnumerable<Element> ChildElements => GestureRecognizers.OfType<Element>();
@@ -128,7 +128,7 @@ namespace Xamarin.Forms
     public class StackLayout : Layout<View>
     {
         public StackOrientation Orientation { get; set; }
-        public double Spacing { get; set; } = 6;
+        public double Spacing { get; set; }
     }
 
     public class AbsoluteLayout : Layout<View>
@@ -155,7 +155,7 @@ namespace Xamarin.Forms
         public new IGridList<View> Children => (IGridList<View>)base.Children;
         public RowDefinitionCollection RowDefinitions { get; set; }
         public ColumnDefinitionCollection ColumnDefinitions { get; set; }
-        public double RowSpacing { get; set; } = 6;
+        public double RowSpacing { get; set; }
 
         internal override IList<View> CreateChildren() => new GridChildren(this);
 
@@ -178,12 +178,12 @@ namespace Xamarin.Forms
 
     public sealed class RowDefinition
     {
-        public GridLength Height { get; set; } = GridLength.Star;
+        public GridLength Height { get; set; }
     }
 
     public sealed class ColumnDefinition
     {
-        public GridLength Width { get; set; } = GridLength.Star;
+        public GridLength Width { get; set; }
     }
 
     public sealed class RowDefinitionCollection : Collection<RowDefinition> { }
@@ -205,9 +205,9 @@ namespace Xamarin.Forms
 
     public class Frame : ContentView
     {
-        public bool HasShadow { get; set; } = true;
-        public float CornerRadius { get; set; } = -1;
-        public Color OutlineColor { get; set; } = Color.Default;
+        public bool HasShadow { get; set; }
+        public float CornerRadius { get; set; }
+        public Color OutlineColor { get; set; }
     }
 
     [ContentProperty("Content")]

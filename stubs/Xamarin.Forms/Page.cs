@@ -137,7 +137,7 @@ namespace Xamarin.Forms
         public NavigationProxy(Page page) { this.page = page; }
 
         NavigationPage Target => page.FindNavigationPage()
-            ?? throw new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.");
+            ?? throw new InvalidOperationException("This page is in no NavigationPage and the app shows none: there is no stack to act on.");
 
         public Task PushAsync(Page page) => Target.Push(page);
         public Task<Page> PopAsync() => Target.Pop();
@@ -161,8 +161,6 @@ namespace Xamarin.Forms
     public class NavigationPage : Page
     {
         internal readonly List<Page> Stack = new List<Page>();
-
-        public NavigationPage() { }
 
         public NavigationPage(Page root)
         {
@@ -236,22 +234,22 @@ namespace Xamarin.Forms
     }
 
     [ContentProperty("Children")]
-    public abstract class MultiPage<T> : Page where T : Page
+    public class TabbedPage : Page
     {
-        T currentPage;
+        Page currentPage;
         bool shown;
 
-        protected MultiPage()
+        public TabbedPage()
         {
-            var children = new ElementCollection<T>(this);
+            var children = new ElementCollection<Page>(this);
             children.CollectionChanged += (s, e) => { if (currentPage == null && children.Count > 0) CurrentPage = children[0]; };
             Children = children;
         }
 
-        public IList<T> Children { get; }
+        public IList<Page> Children { get; }
 
         // A tab becoming current is shown.
-        public T CurrentPage
+        public Page CurrentPage
         {
             get => currentPage;
             set
@@ -273,6 +271,4 @@ namespace Xamarin.Forms
 
         internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(Children);
     }
-
-    public class TabbedPage : MultiPage<Page> { }
 }

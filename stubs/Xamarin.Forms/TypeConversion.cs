@@ -44,7 +44,7 @@ namespace Xamarin.Forms
             if (type == typeof(Thickness))
             {
                 var n = Numbers(value);
-                return n.Length == 1 ? new Thickness(n[0]) : n.Length == 2 ? new Thickness(n[0], n[1]) : new Thickness(n[0], n[1], n[2], n[3]);
+                return n.Length == 1 ? new Thickness(n[0]) : new Thickness(n[0], n[1], n[2], n[3]);
             }
             if (type == typeof(Rectangle))
             {

@@ -21,29 +21,22 @@ namespace Xamarin.Forms
 
         public static Color FromHex(string hex)
         {
-            hex = hex.TrimStart('#');
-            if (hex.Length == 3)
-                hex = string.Concat(hex[0], hex[0], hex[1], hex[1], hex[2], hex[2]);
-            uint value = uint.Parse(hex, NumberStyles.HexNumber);
-            double alpha = hex.Length == 8 ? (value >> 24) / 255.0 : 1;
-            return new Color(((value >> 16) & 0xff) / 255.0, ((value >> 8) & 0xff) / 255.0, (value & 0xff) / 255.0, alpha);
+            uint value = uint.Parse(hex.TrimStart('#'), NumberStyles.HexNumber);
+            return new Color(((value >> 16) & 0xff) / 255.0, ((value >> 8) & 0xff) / 255.0, (value & 0xff) / 255.0);
         }
 
-        public static readonly Color Default = new Color(-1, -1, -1, -1);
         public static readonly Color Transparent = new Color(1, 1, 1, 0);
         public static readonly Color White = FromHex("FFFFFF");
         public static readonly Color Black = FromHex("000000");
         public static readonly Color Red = FromHex("FF0000");
         public static readonly Color Gray = FromHex("808080");
         public static readonly Color LightGray = FromHex("D3D3D3");
-        public static readonly Color LightBlue = FromHex("ADD8E6");
         public static readonly Color WhiteSmoke = FromHex("F5F5F5");
     }
 
     public struct Thickness
     {
         public Thickness(double uniformSize) : this(uniformSize, uniformSize, uniformSize, uniformSize) { }
-        public Thickness(double horizontalSize, double verticalSize) : this(horizontalSize, verticalSize, horizontalSize, verticalSize) { }
         public Thickness(double left, double top, double right, double bottom)
         {
             Left = left; Top = top; Right = right; Bottom = bottom;
@@ -94,8 +87,6 @@ namespace Xamarin.Forms
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
         public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
-
-        public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
     }
 
     public struct Rectangle
@@ -112,13 +103,13 @@ namespace Xamarin.Forms
     }
 
     [Flags]
-    public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
+    public enum FontAttributes { None = 0, Bold = 1 }
     public enum StackOrientation { Vertical, Horizontal }
     [Flags]
     public enum AbsoluteLayoutFlags { None = 0, PositionProportional = 3, All = 15 }
     public enum SeparatorVisibility { Default, None }
-    public enum Aspect { AspectFit, AspectFill, Fill }
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop }
+    public enum Aspect { AspectFit }
+    public enum TargetIdiom { Phone, Tablet, Desktop }
 
     public abstract class ImageSource : Element
     {
@@ -135,7 +126,6 @@ namespace Xamarin.Forms
         public override string ToString() => File;
 
         public static implicit operator FileImageSource(string file) => new FileImageSource { File = file };
-        public static implicit operator string(FileImageSource file) => file?.File;
     }
 
     public sealed class StreamImageSource : ImageSource
@@ -145,7 +135,6 @@ namespace Xamarin.Forms
 
     public class Keyboard
     {
-        public static Keyboard Default { get; } = new Keyboard();
         public static Keyboard Text { get; } = new Keyboard();
         public static Keyboard Numeric { get; } = new Keyboard();
     }
@@ -164,10 +153,8 @@ namespace Xamarin.Forms
     {
         public T Phone { get; set; }
         public T Tablet { get; set; }
-        public T Desktop { get; set; }
 
-        public static implicit operator T(OnIdiom<T> onIdiom) =>
-            Device.Idiom == TargetIdiom.Tablet ? onIdiom.Tablet : Device.Idiom == TargetIdiom.Desktop ? onIdiom.Desktop : onIdiom.Phone;
+        public static implicit operator T(OnIdiom<T> onIdiom) => Device.Idiom == TargetIdiom.Tablet ? onIdiom.Tablet : onIdiom.Phone;
     }
 
     // Styles are read and kept without effect.
@@ -199,8 +186,8 @@ namespace Xamarin.Forms
         public const string iOS = "iOS";
         public const string Android = "Android";
 
-        public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-        public static string RuntimePlatform { get; set; } = Android;
+        public static TargetIdiom Idiom => TargetIdiom.Phone;
+        public static string RuntimePlatform => Android;
 
         public static void BeginInvokeOnMainThread(Action action) => action();
 

@@ -12,7 +12,7 @@ using System.Xml.Linq;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Skip, Compile }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class)]
     public sealed class XamlCompilationAttribute : Attribute
@@ -161,7 +161,7 @@ namespace Xamarin.Forms.Xaml
             if (text.StartsWith("{Binding"))
             {
                 var path = text.Substring("{Binding".Length).TrimEnd('}').Trim();
-                ((BindableObject)target).SetBinding(property.Name, path.StartsWith("Path=") ? path.Substring(5) : path);
+                ((BindableObject)target).SetBinding(property.Name, path);
                 return;
             }
             property.SetValue(target, Value(attribute.Value, property.PropertyType, node));
@@ -232,8 +232,6 @@ namespace Xamarin.Forms.Xaml
                 {
                     case "String": return typeof(string);
                     case "Double": return typeof(double);
-                    case "Int32": return typeof(int);
-                    case "Boolean": return typeof(bool);
                     default: throw new InvalidOperationException("Unknown x:" + name.LocalName);
                 }
             Type type;
