@@ -18,7 +18,6 @@ public class Holiday
 {
     public int Month { get; set; }
     public int Day { get; set; }
-    public string Name { get; set; } = "";
 }
 
 public class LeaveTypeDef
@@ -38,7 +37,6 @@ public class Employee
     public string Designation { get; set; } = "";
     public string UserGroup { get; set; } = "";
     public string Level { get; set; } = "";
-    public string LevelName { get; set; } = "";
     public string Grade { get; set; } = "";
     public DateTime DateOfJoining { get; set; }
     public int ReportingTo { get; set; }

@@ -98,7 +98,7 @@ public class TimeCheckState
         if (e == null || e.Password != q["pass"])
             return Stripped(new { ResponseCode = "0", LicenseExpiryFlag = "" });
         var profile = Profile(e);
-        profile["LicenseExpiryFlag"] = "License Failed"; // the replacement holds no licence (design.md, "The licence check")
+        profile["LicenseExpiryFlag"] = "License Failed"; // this replacement has no licence to give, so every login fails the app's licence check
         return Stripped(profile);
     }
 
@@ -310,7 +310,6 @@ public class TimeCheckState
         LeaveSessionFrom = l.SessionFrom,
         LeaveSessionTo = l.SessionTo,
         l.Reason,
-        AppliedDate = Mdy(l.Applied),
         EmployeeCodeID = l.Emp.Code,
         Employeename = l.Emp.Name,
         ReportTo_EmpAutoID = l.Emp.ReportingTo,
@@ -548,11 +547,6 @@ public class TimeCheckState
         r.Reason,
         LeaveType = type,
         LeaveStatus = r.Status,
-        Applic_Date = Mdy(r.Applied),
-        Levelname = r.Emp.LevelName,
-        Chkbox = false,
-        Isvisible = true,
-        ResponseCode = 1,
     };
 
     object OdRow(OdEntry o) => new
@@ -560,18 +554,12 @@ public class TimeCheckState
         ondutyID = o.Id,
         empCodeID = o.Emp.Code,
         empFirstname = o.Emp.Name,
-        odEntryDate = Mdy(o.Applied),
         odfromDate = Mdy(o.From),
         odfromTime = Hm(o.InTime),
         odtoDate = Mdy(o.To),
         odtoTime = Hm(o.OutTime),
         odStatus = o.Status,
         odReason = o.Reason,
-        levelname = o.Emp.LevelName,
-        sancAuthorityID = o.Emp.Sanctioning,
-        chkbox = false,
-        responseCode = 1,
-        responseMessage = "",
     };
 
     string BulkLeave(Query q)
@@ -581,20 +569,20 @@ public class TimeCheckState
         string message = moved == 0 ? "Alert_NoRecordFound"
             : !unsent ? "Alert_LeaveSanctionApplicationSaved"
             : ids.Length > 1 ? "Alert_LeaveSanctionApplicationSavedEmailnotsent_Bulk" : "Alert_LeaveSanctionApplicationSavedEmailnotsent";
-        return Plain(new { borrowMessage = message, pending = 0, forward = 0, Approved = 0 });
+        return Plain(new { borrowMessage = message });
     }
 
     string BulkOd(Query q)
     {
         var (moved, unsent) = MoveAll(ods, ByAuto(q["empAutoID"]), Ids(q["odID"]), q["calledBy"], q["strRemarks"], "On-duty entry");
-        return Plain(new { responseMessage = moved == 0 ? "Alert_NoRecordFound" : unsent ? "Alert_OndutyApplicationsavedSanctionButemailnotsend" : "Alert_OndutyApplicationsavedSanction", ondutyID = 0, sancAuthorityID = 0, responseCode = 1, chkbox = false });
+        return Plain(new { responseMessage = moved == 0 ? "Alert_NoRecordFound" : unsent ? "Alert_OndutyApplicationsavedSanctionButemailnotsend" : "Alert_OndutyApplicationsavedSanction" });
     }
 
     // The app sends no remarks here, and its Status is the list's (empty on Reject): the action is isCalledBy.
     string BulkCompOff(Query q)
     {
         var (moved, unsent) = MoveAll(compOffs, ByAuto(q["EmpAutoID"]), Ids(q["appsID"]), q["isCalledBy"], "", "Comp-off requisition");
-        return Plain(new { borrowMessage = moved == 0 ? "Alert_NoRecordFound" : unsent ? "Alert_SavedEmailnotsent" : "Alert_SavedSuccessfully", pending = 0, forward = 0, Approved = 0 });
+        return Plain(new { borrowMessage = moved == 0 ? "Alert_NoRecordFound" : unsent ? "Alert_SavedEmailnotsent" : "Alert_SavedSuccessfully" });
     }
 
     // The single-record page: "null" is refused (the app says "No records found").
@@ -604,7 +592,7 @@ public class TimeCheckState
         var l = ById(leaves, q["LeaveApplication_Id"]);
         bool unsent = false;
         if (a == null || l == null || !Move(l, a, q["status"], q["Remarks"], "Leave application", ref unsent)) return "null";
-        return Plain(new { borrowMessage = unsent ? "Alert_LeaveSanctionApplicationSavedEmailnotsent" : "Alert_LeaveSanctionApplicationSaved", pending = 0, forward = 0, Approved = 0 });
+        return Plain(new { borrowMessage = unsent ? "Alert_LeaveSanctionApplicationSavedEmailnotsent" : "Alert_LeaveSanctionApplicationSaved" });
     }
 
     string SingleOd(Query q)
@@ -715,7 +703,7 @@ public class TimeCheckState
 
     static string Stripped(object o) => Plain(new[] { o });
 
-    // MM/dd/yyyy, yyyy/MM/dd, with '/', '-' or '.'; a day-first date when the month would be past 12; any time part dropped.
+    // MM/dd/yyyy, yyyy/MM/dd, with '/', '-' or '.'; any time part dropped.
     static DateTime? ParseDate(string s)
     {
         s = s.Trim();
@@ -724,7 +712,6 @@ public class TimeCheckState
         var p = s.Split('/', '-', '.');
         if (p.Length != 3 || !int.TryParse(p[0], out int a) || !int.TryParse(p[1], out int b) || !int.TryParse(p[2], out int c)) return null;
         var (y, m, d) = p[0].Length == 4 ? (a, b, c) : (c, a, b);
-        if (m > 12 && d <= 12) (m, d) = (d, m);
         return y is >= 1 and <= 9999 && m is >= 1 and <= 12 && d >= 1 && d <= DateTime.DaysInMonth(y, m) ? new DateTime(y, m, d) : null;
     }
 
