@@ -1,4 +1,4 @@
-// Jobs: menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts (issue 6).
+// Jobs: menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts.
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.View;

@@ -1,4 +1,4 @@
-// Jobs: leave: list and search, apply, view and delete, quota (issue 7), on the Leave tab of Leave & Onduty.
+// Jobs: leave: list and search, apply, view and delete, quota, on the Leave tab of Leave & Onduty.
 using System.Collections.Specialized;
 using Xamarin.Forms;
 using Xunit;

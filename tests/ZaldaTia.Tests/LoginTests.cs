@@ -1,4 +1,4 @@
-// Jobs: server settings, login, forgot password, logout, connectivity (issue 5).
+// Jobs: server settings, login, forgot password, logout, connectivity.
 using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs: my profile: view, pick a photo, update, back and home (issue 11).
+// Jobs: my profile: view, pick a photo, update, back and home.
 using System.Reflection;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
