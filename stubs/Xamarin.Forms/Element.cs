@@ -210,17 +210,5 @@ namespace Xamarin.Forms
         public Color OutlineColor { get; set; }
     }
 
-    [ContentProperty("Content")]
-    public class ScrollView : Layout
-    {
-        View content;
-
-        public View Content
-        {
-            get => content;
-            set { content = value; Adopt(value); }
-        }
-
-        internal override IEnumerable<Element> ChildElements => base.ChildElements.Concat(new Element[] { content });
-    }
+    public class ScrollView : ContentView { }
 }
