@@ -152,6 +152,18 @@ namespace ZaldaTia.Tests
         protected async Task ApproveOnDuty(int approver, string id, string remarks) =>
             Assert.Contains("Alert_OndutyApplicationsavedSanction", await Call($"savebulkOndutyApproval/json?empAutoID={approver}&odID={id}&calledBy=Save&strRemarks={remarks}"));
 
+        // The user's Delete on a record's view: No keeps the view shown; Yes deletes, and the app says so.
+        protected async Task Delete(Page view, string deleted)
+        {
+            Page.AlertAnswer = (title, message) => false;
+            Tap(WithText(view, "Delete"));
+            await Alert("Are you sure to Delete ?");
+            Assert.Same(view, Shown);
+            Page.AlertAnswer = null;
+            Tap(WithText(view, "Delete"));
+            await Alert(deleted);
+        }
+
         // The user's choice in the master menu.
         protected static void Menu(MainPage main, string entry)
         {

@@ -139,13 +139,7 @@ namespace ZaldaTia.Tests
 
             view = await Open("Pending");
             Assert.True(Shows(view, "grdDelete"));
-            Page.AlertAnswer = (title, message) => false;
-            Tap(WithText(view, "Delete"));
-            await Alert("Are you sure to Delete ?");
-            Assert.Same(view, Shown);
-            Page.AlertAnswer = null;
-            Tap(WithText(view, "Delete"));
-            await Alert("Leave application deleted successfully");
+            await Delete(view, "Leave application deleted successfully");
             await Until(() => Shown is LeaveApplicationListPage l && l != list, "the Leave tab");
             Assert.Matches("^[^,]+Approved[^,]+$", Rows(await Loaded()));
         }

@@ -200,13 +200,7 @@ namespace ZaldaTia.Tests
             Assert.True(Find<Grid>(view, "grdDelete").IsVisible);
             Assert.False(Find<Grid>(view, "SLComments").IsVisible);
 
-            Page.AlertAnswer = (title, message) => false;
-            Tap(WithText(view, "Delete"));
-            await Alert("Are you sure to Delete ?");
-            Assert.Same(view, Shown);
-            Page.AlertAnswer = null;
-            Tap(WithText(view, "Delete"));
-            await Alert("OnDuty application deleted successfully");
+            await Delete(view, "OnDuty application deleted successfully");
             await Until(() => Shown is OndutyListPage && Shown != list, "the Onduty tab again");
             var shown = (OndutyListPage)Shown;
             await Until(() => Rows(shown).Count == 1, "the list without it");
