@@ -34,6 +34,15 @@ namespace ZaldaTia.Tests
         protected static bool Holiday(DateTime day) => Holidays.Contains((day.Month, day.Day));
         protected static bool Working(DateTime day) => !WeeklyOff(day) && !Holiday(day);
 
+        // Working days of the current year other than today, nearest first.
+        protected static DateTime[] WorkingDays()
+        {
+            var today = DateTime.Today;
+            return Enumerable.Range(0, 366).Select(i => new DateTime(today.Year, 1, 1).AddDays(i))
+                .Where(d => d.Year == today.Year && d != today && Working(d))
+                .OrderBy(d => Math.Abs((d - today).TotalDays)).ToArray();
+        }
+
         // A date as the app and the server write it.
         protected static string Mdy(DateTime day) => day.ToString("MM'/'dd'/'yyyy");
 

@@ -10,10 +10,8 @@ namespace ZaldaTia.Tests;
 
 public class ApprovalTests : AppTest
 {
-    // Working days of this year other than today, nearest first: the records are set up on the server, which takes past days.
-    static readonly DateTime[] Days = Enumerable.Range(0, 366).Select(i => new DateTime(DateTime.Today.Year, 1, 1).AddDays(i))
-        .Where(d => d.Year == DateTime.Today.Year && d != DateTime.Today && Working(d))
-        .OrderBy(d => Math.Abs((d - DateTime.Today).TotalDays)).ToArray();
+    // The records are set up on the server, which takes past days.
+    static readonly DateTime[] Days = WorkingDays();
 
     static readonly Dictionary<string, string> Password = new() { ["1001"] = "arun123", ["1002"] = "meera123", ["1003"] = "rajesh123", ["1004"] = "admin123", ["1005"] = "kavya123" };
     const string Saved = "Leave approval request saved", CompOffSaved = "Comp Off Requisition saved Successfully";

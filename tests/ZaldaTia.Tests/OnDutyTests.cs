@@ -8,16 +8,7 @@ namespace ZaldaTia.Tests
 {
     public class OnDutyTests : AppTest
     {
-        // Working days of the current year other than today (the seed's weekly offs and holidays skipped), nearest first.
         static readonly DateTime[] Days = WorkingDays();
-
-        static DateTime[] WorkingDays()
-        {
-            var today = DateTime.Today;
-            return Enumerable.Range(0, 366).Select(i => new DateTime(today.Year, 1, 1).AddDays(i))
-                .Where(d => d.Year == today.Year && d != today && Working(d))
-                .OrderBy(d => Math.Abs((d - today).TotalDays)).ToArray();
-        }
 
         // The user opens Leave & Onduty from the menu and taps the Onduty tab.
         async Task<OndutyListPage> OpenOnduty(string userId, string password)
