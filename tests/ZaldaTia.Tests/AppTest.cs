@@ -67,8 +67,8 @@ namespace ZaldaTia.Tests
             App = new App();
         }
 
-        // The server stays up until the run ends: a page may still be loading from it when its test ends, and the
-        // dashboard's loader rethrows a failed request, which would end the run.
+        // The server stays up until the run ends: a page may still be loading from it when its test ends, and a failed
+        // request would then put its alert among the next test's.
         public Task DisposeAsync() => Task.CompletedTask;
 
         // The page the user sees: the top popup, else the innermost page shown.

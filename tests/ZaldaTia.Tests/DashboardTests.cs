@@ -1,4 +1,5 @@
 // Jobs: menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts.
+using System.Globalization;
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.View;
@@ -104,6 +105,10 @@ namespace ZaldaTia.Tests
             Assert.Equal(absent.ToString("0.0"), Under(dashboard, "Absent Days"));
             foreach (var caption in new[] { "Clock In Time", "Clock In Location", "Clock Out Time", "Clock Out Location" })
                 Assert.Equal("-", Under(dashboard, caption));
+
+            DependencyService.Get<IPlatformPreferences>().saveString("127.0.0.1:1"); // nothing answers there
+            Menu(main, "Dashboard");
+            await Alert("Error in retrieving data");
         }
 
         [Fact]
@@ -130,9 +135,15 @@ namespace ZaldaTia.Tests
             Assert.True(Visible(clockOut));
 
             Environment.SetEnvironmentVariable("DEVICE_LOCATION", "12.9352,77.6245");
-            Tap(clockOut);
-            await Alert("Are you sure to, Clock Out");
-            await Alert("Clock Out punch has been send successfully");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a phone that writes 12,9352
+            try
+            {
+                Tap(clockOut);
+                await Alert("Are you sure to, Clock Out");
+                await Alert("Clock Out punch has been send successfully");
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
             await Until(() => Under(dashboard, "Clock Out Time") != "-", "the clock-out time");
             Assert.Matches(@"^\d\d:\d\d:\d\d$", Under(dashboard, "Clock Out Time"));
             Assert.Equal("Near 12.9352 77.6245", Under(dashboard, "Clock Out Location"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -188,8 +189,8 @@ namespace ZaldaTia.ViewModel
                                         totPresentDays = Convert.ToDecimal((objPresentDays.totPresentDays).ToString("0.0")),
                                         totLeaveDays = Convert.ToDecimal((objPresentDays.totLeaveDays).ToString("0.0")),
 
-                                        ClockInTime =Convert.ToString(objPresentDays.ClockInTime) == "-" ? objPresentDays.ClockInTime: Convert.ToString(objPresentDays.ClockInTime).Substring(0, 8),
-                                        ClockOutTime = Convert.ToString(objPresentDays.ClockOutTime) == "-" ? objPresentDays.ClockOutTime : Convert.ToString(objPresentDays.ClockOutTime).Substring(0, 8),
+                                        ClockInTime =Convert.ToString(objPresentDays.ClockInTime) == "-" || string.IsNullOrWhiteSpace(objPresentDays.ClockInTime) ? objPresentDays.ClockInTime: Convert.ToString(objPresentDays.ClockInTime).Substring(0, 8),
+                                        ClockOutTime = Convert.ToString(objPresentDays.ClockOutTime) == "-" || string.IsNullOrWhiteSpace(objPresentDays.ClockOutTime) ? objPresentDays.ClockOutTime : Convert.ToString(objPresentDays.ClockOutTime).Substring(0, 8),
                                         ClockInLocName = Convert.ToString(objPresentDays.ClockInLocName) == "" ? "-" : Convert.ToString(objPresentDays.ClockInLocName),
                                         ClockOutLocName = Convert.ToString(objPresentDays.ClockOutLocName) == "" ? "-" : Convert.ToString(objPresentDays.ClockOutLocName),
 
@@ -242,9 +243,9 @@ namespace ZaldaTia.ViewModel
                     await Application.Current.MainPage.DisplayAlert("Alert", "No internet connectivity. Turn on mobile data/WIFI", "Ok");
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                throw ex;
+                await Application.Current.MainPage.DisplayAlert("Alert", "Error in retrieving data", "Ok");
             }
         }
         public string CurrentLocation
@@ -473,16 +474,16 @@ namespace ZaldaTia.ViewModel
 
                                         if (!string.IsNullOrEmpty(CurrentLocation))
                                         {
-                                            string[] arrlatlng = (location.Latitude + "," + location.Longitude).Split(',');
-                                            double? latitude = Convert.ToDouble(arrlatlng.FirstOrDefault());
-                                            double? longitude = Convert.ToDouble(arrlatlng.Skip(1).FirstOrDefault());
+                                            string[] arrlatlng = (location.Latitude.ToString(CultureInfo.InvariantCulture) + "," + location.Longitude.ToString(CultureInfo.InvariantCulture)).Split(',');
+                                            double? latitude = Convert.ToDouble(arrlatlng.FirstOrDefault(), CultureInfo.InvariantCulture);
+                                            double? longitude = Convert.ToDouble(arrlatlng.Skip(1).FirstOrDefault(), CultureInfo.InvariantCulture);
                                             if ((latitude != null) && (longitude != null))
                                             {
                                                 geoCoder = new Geocoder();
                                                 Position position = new Position(latitude.Value, longitude.Value);
                                                 var possibleAddresses = await geoCoder.GetAddressesForPositionAsync(position);
                                                 var approximateAddress = possibleAddresses.FirstOrDefault();
-                                                if (approximateAddress != "")
+                                                if (!string.IsNullOrEmpty(approximateAddress))
                                                 {
                                                     LatlngAddress = approximateAddress;
 
@@ -490,7 +491,7 @@ namespace ZaldaTia.ViewModel
                                                     System.DateTime sumOfTime = System.DateTime.Today.Add(t1);
                                                     string punchTimeString = sumOfTime.ToString("hh:mm:ss tt");
 
-                                                    string result = await DataService.getDataFromService(ipAddressDetails, "MobileClockInAndOutWithLoc/json?EmployeeId=" + Convert.ToString(EmployeeId).Trim() + "&punchDate=" + Convert.ToDateTime(DateTime.Now).ToString("yyyy/MM/dd") + "&punchTime=" + punchTimeString + "&punchType=" + Convert.ToString(punchType).Trim() + "&UserId=" + Convert.ToString(UserId).Trim() + "&YearSettings_Id=" + Convert.ToString(YearSettings_Id) + "&latitude=" + Convert.ToString(latitude) + "&longitude=" + Convert.ToString(longitude) +"&address=" + Convert.ToString(approximateAddress) + "");
+                                                    string result = await DataService.getDataFromService(ipAddressDetails, "MobileClockInAndOutWithLoc/json?EmployeeId=" + Convert.ToString(EmployeeId).Trim() + "&punchDate=" + Convert.ToDateTime(DateTime.Now).ToString("yyyy/MM/dd") + "&punchTime=" + punchTimeString + "&punchType=" + Convert.ToString(punchType).Trim() + "&UserId=" + Convert.ToString(UserId).Trim() + "&YearSettings_Id=" + Convert.ToString(YearSettings_Id) + "&latitude=" + Convert.ToString(latitude, CultureInfo.InvariantCulture) + "&longitude=" + Convert.ToString(longitude, CultureInfo.InvariantCulture) +"&address=" + Uri.EscapeDataString(approximateAddress) + "");
 
                                                     if (!string.IsNullOrWhiteSpace(result))
                                                     {
