@@ -1,5 +1,4 @@
 // Jobs: my profile: view, pick a photo, update, back and home.
-using System.Reflection;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 using Xunit;
@@ -9,13 +8,6 @@ namespace ZaldaTia.Tests
 {
     public class ProfileTests : AppTest
     {
-        public ProfileTests()
-        {
-            // Each test is a fresh start of the app: the app keeps the picked photo in a static field, which a new
-            // process would not have.
-            typeof(MyProfile).GetField("bytesImage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
         // The menu's profile area, then the profile as the server holds it.
         async Task<MyProfile> OpenProfile(MainPage main)
         {
@@ -79,6 +71,11 @@ namespace ZaldaTia.Tests
             PhotoFile(1, 2, 3, 250);
             Tap(Find<StackLayout>(profile, "slImgeProfile"));
             await Until(() => Shows(Photo(profile)) is { } b && b.SequenceEqual(new byte[] { 1, 2, 3, 250 }), "the picked photo shown");
+
+            File.Delete(Environment.GetEnvironmentVariable("DEVICE_PHOTO")); // the gallery fails to give the photo
+            Tap(Find<StackLayout>(profile, "slImgeProfile"));
+            await Alert("photo.jpg");
+            Assert.Equal(new byte[] { 1, 2, 3, 250 }, Shows(Photo(profile)));
         }
 
         [Fact]
@@ -104,13 +101,19 @@ namespace ZaldaTia.Tests
         }
 
         [Fact]
-        public async Task Modify_with_no_photo_picked_gives_the_apps_error_and_saves_nothing()
+        public async Task Modify_with_no_photo_picked_saves_the_details_as_shown()
         {
-            var profile = await OpenProfile(await LogIn("1005", "kavya123"));
+            // An address with an '&', as the employee's other session saved it.
+            await Call("updateUserProfile/json?EmpAutoID=105&address=" + Uri.EscapeDataString("Flat 3 & 4, MG Road"));
+            var main = await LogIn("1005", "kavya123");
+            var profile = await OpenProfile(main);
+            Assert.Equal("Flat 3 & 4, MG Road", Value(profile, "lblPermanentAddressvalue"));
             Tap(WithText(profile, "Modify"));
-            await Alert("ArgumentNullException");
-            Assert.DoesNotContain(Page.Alerts, a => a.Contains("Profile details"));
-            Assert.Same(profile, Shown);
+            await Alert("Profile details updated successfully");
+
+            profile = await OpenProfile(main);
+            Assert.Equal("Flat 3 & 4, MG Road", Value(profile, "lblPermanentAddressvalue"));
+            Assert.Equal("-", Value(profile, "lblFatherNamevalue"));
         }
 
         [Fact]

@@ -15,14 +15,21 @@ namespace ZaldaTia
     {
         public async void GalleryMedia()
         {
-            var photo = await MediaPicker.PickPhotoAsync();
-            if (photo == null)
-                return;
-            using (var stream = await photo.OpenReadAsync())
-            using (var memory = new MemoryStream())
+            try
             {
-                stream.CopyTo(memory);
-                View.MyProfile.Galleryimage(memory.ToArray());
+                var photo = await MediaPicker.PickPhotoAsync();
+                if (photo == null)
+                    return;
+                using (var stream = await photo.OpenReadAsync())
+                using (var memory = new MemoryStream())
+                {
+                    stream.CopyTo(memory);
+                    View.MyProfile.Galleryimage(memory.ToArray());
+                }
+            }
+            catch (System.Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert("Alert", ex.Message, "Ok");
             }
         }
     }

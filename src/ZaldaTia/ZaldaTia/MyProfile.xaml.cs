@@ -27,6 +27,7 @@ namespace ZaldaTia.View
         public MyProfile(string EmpCodeId)
         {
             InitializeComponent();
+            bytesImage = null;
             lblDesignationvalue.Text = "Product Leader - Software";
             lblFatherNamevalue.Text = "Robert.K";
             lblMotherNamevalue.Text = "Maria K";
@@ -54,6 +55,7 @@ namespace ZaldaTia.View
         public MyProfile(string pmlevelRights, string pmEmpCodeId, string pmEmpFirstName, string pmUsergroup, string pmParentid, int pmEmpautoid, string pmGrade, string dateformat, string dateofjoin, string pmactive_yearID, string FY_StartDate, string FY_EndDate,byte[] imagebyte,string hasSpecialRights,string approvalprivilege, bool ismobi_ClockIn_Out_required)
         {
             InitializeComponent();
+            bytesImage = null;
             img = new ImageCircle.Forms.Plugin.Abstractions.CircleImage
             {
 
@@ -161,7 +163,7 @@ namespace ZaldaTia.View
                 
                 if (stripAddress != "" && stripAddress != null)
                 {
-                    string uri = "updateUserProfile/json?EmpAutoID=" + pm.Empautoid + "&fatherName=" + lblFatherNamevalue .Text + "&motherName=" + lblMotherNamevalue.Text + "&officialmail=" + lblOfficialMailIDvalue.Text + "&address=" + lblPermanentAddressvalue.Text + "&bloodgrp=" + lblBloodGroupValue.Text + "&image=" + Convert.ToBase64String(bytesImage)  + "";
+                    string uri = "updateUserProfile/json?EmpAutoID=" + pm.Empautoid + "&fatherName=" + Uri.EscapeDataString(lblFatherNamevalue .Text ?? "") + "&motherName=" + Uri.EscapeDataString(lblMotherNamevalue.Text ?? "") + "&officialmail=" + Uri.EscapeDataString(lblOfficialMailIDvalue.Text ?? "") + "&address=" + Uri.EscapeDataString(lblPermanentAddressvalue.Text ?? "") + "&bloodgrp=" + Uri.EscapeDataString(lblBloodGroupValue.Text ?? "") + "&image=" + Uri.EscapeDataString(Convert.ToBase64String(bytesImage ?? new byte[0]))  + "";
                     string cmdsf_Value = await DataService.getDataFromService(stripAddress, uri);
                     if (!string.IsNullOrWhiteSpace(cmdsf_Value))
                     {
