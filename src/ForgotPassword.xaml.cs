@@ -22,6 +22,7 @@ namespace ZaldaTia
         {
 		    if(e.NewTextValue!=null && e.NewTextValue.Length > 15)
             {
+                 txtUserID.Text = e.NewTextValue.Substring(0, 15);
                  DisplayAlert("Alert", "Maximum length of user id is 15", "OK");
                 return;
             }

@@ -66,7 +66,7 @@ namespace ZaldaTia.ViewModel
                     {
                         string Username = System.Convert.ToString(UserID).Trim();
                         string pass = System.Convert.ToString(Password);
-                        string s = await DataService.getDataFromService(ipAddressDetails, "UserAuthneticate/json?username=" + Username + "&pass=" + pass + "");
+                        string s = await DataService.getDataFromService(ipAddressDetails, "UserAuthneticate/json?username=" + Uri.EscapeDataString(Username) + "&pass=" + Uri.EscapeDataString(pass) + "");
                         if (!string.IsNullOrWhiteSpace(s))
                         {
                             if (s == "ConnectFailure")

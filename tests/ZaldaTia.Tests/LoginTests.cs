@@ -70,6 +70,10 @@ namespace ZaldaTia.Tests
             TypeLogin("1001", "wrong");
             await Alert("Invalid credentials. Enter valid user id and password");
             Assert.Equal("", Find<Entry>(Login, "txtpassword").Text);
+            Page.ClearAlerts();
+            TypeLogin("1001", "arun123#1"); // the whole password reaches the server, not what comes before the '#'
+            await Alert("Invalid credentials. Enter valid user id and password");
+            Assert.DoesNotContain(Page.Alerts, a => a.Contains("License"));
             Assert.IsType<Index>(Shown);
         }
 
@@ -121,6 +125,13 @@ namespace ZaldaTia.Tests
 
             userId.Text = "1234567890123456";
             await Alert("Maximum length of user id is 15");
+
+            DependencyService.Get<IPlatformPreferences>().saveString(Address + "/none"); // a server that answers with an error
+            Page.ClearAlerts();
+            userId.Text = "1001";
+            Tap(Find<Button>(forgot, "btnSend"));
+            await Alert("Server Error. Connect some other time.");
+            Assert.True(Find<Button>(forgot, "btnSend").IsEnabled);
         }
 
         [Fact]
@@ -143,14 +154,15 @@ namespace ZaldaTia.Tests
             App.SendStart();
             var connectivity = (ConnectivityImplementation)CrossConnectivity.Current;
             Tap(Find<Button>(Login, "btnSettings"));
-            var settings = await UntilShown<IPaddressettings>();
+            await UntilShown<IPaddressettings>();
             connectivity.IsConnected = false;
-            Assert.IsType<Index>(App.MainPage);
+            Assert.IsType<Index>(Shown);
 
-            App.MainPage = new NavigationPage(new Index());
             TypeLogin("1001", "arun123");
             await Alert("No internet connectivity. Turn on mobile data/WIFI");
             Page.ClearAlerts();
+            Tap(Find<Button>(Login, "btnSettings")); // the login page shown on the change opens pages as the first one did
+            var settings = await UntilShown<IPaddressettings>();
             Find<Entry>(settings, "txtipAddress").Text = "127.0.0.1";
             Tap(Find<Button>(settings, "btnsave"));
             await Alert("No internet connectivity. Turn on mobile data/WIFI");

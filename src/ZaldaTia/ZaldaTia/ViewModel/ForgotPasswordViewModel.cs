@@ -44,7 +44,7 @@ namespace ZaldaTia.ViewModel
                     ipAddressDetails = ba.getConfiguredIPAddressDetails();
                     if (ipAddressDetails != "" && ipAddressDetails != null)
                     {
-                        string response = await DataService.getDataFromService(ipAddressDetails, "SendEmployeePassword/json?username=" + UserID ?? "");
+                        string response = await DataService.getDataFromService(ipAddressDetails, "SendEmployeePassword/json?username=" + Uri.EscapeDataString(UserID) ?? "");
                         if (response != "")
                         {
                             EmailStatus email = JsonConvert.DeserializeObject<EmailStatus>(response.Substring(1, response.Length - 2));
@@ -81,6 +81,8 @@ namespace ZaldaTia.ViewModel
                                 return;
                             }
                         }
+                        IsBusy = false;
+                        await Application.Current.MainPage.DisplayAlert("Alert", "Server Error. Connect some other time.", "OK");
                     }
                     else
                     {

@@ -21,11 +21,11 @@ namespace ZaldaTia
             var mType = MainPage.GetType();
             if (e.IsConnected && mType != typeof(MainPage))
             {
-                MainPage = new Index();
+                MainPage = new NavigationPage(new Index());
             }
             else if (!e.IsConnected && mType != typeof(MainPage))
             {
-                MainPage = new Index();
+                MainPage = new NavigationPage(new Index());
             }
         }
         protected override void OnSleep()
