@@ -102,6 +102,10 @@ namespace ZaldaTia.ViewModel
                     {
                         await ValidateIPAddress();
                     }
+                    else
+                    {
+                        IsBusy = false;
+                    }
                 }
                 else
                 {
@@ -111,6 +115,7 @@ namespace ZaldaTia.ViewModel
             }
             catch
             {
+                IsBusy = false;
                 await App.Current.MainPage.DisplayAlert("Alert", "Error in retrieving data", "Ok");
             }
         }

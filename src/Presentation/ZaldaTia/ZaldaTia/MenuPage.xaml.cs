@@ -254,8 +254,8 @@ namespace ZaldaTia
                 {
                     viewCell.View.BackgroundColor = Color.Gray;
                 }
-                isRowEven = !isRowEven;
             }
+            isRowEven = !isRowEven;
         }
 
         double width;           //currentwidth

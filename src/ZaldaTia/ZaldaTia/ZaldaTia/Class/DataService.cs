@@ -128,7 +128,7 @@ namespace ZaldaTia
             }
             try
             {
-                DateTime.Parse(strConveDate);
+                DateTime.Parse(strConveDate, CultureInfo.InvariantCulture);
 
             }
             catch (Exception ex)
@@ -218,7 +218,7 @@ namespace ZaldaTia
             }
             try
             {
-                DateTime.Parse(strConveTime);
+                DateTime.Parse(strConveTime, CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {

@@ -59,6 +59,8 @@ namespace ZaldaTia
             }
             catch
             {
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert", "Error in retrieving data", "Ok");
 
             }
