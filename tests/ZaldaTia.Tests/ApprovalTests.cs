@@ -15,7 +15,7 @@ public class ApprovalTests : AppTest
 
     static readonly Dictionary<string, string> Password = new() { ["1001"] = "arun123", ["1002"] = "meera123", ["1003"] = "rajesh123", ["1004"] = "admin123", ["1005"] = "kavya123" };
     const string Saved = "Leave approval request saved", CompOffSaved = "Comp Off Requisition saved Successfully";
-    const string LeaveP = "leavependingCount", LeaveF = "leaveforwCount", OdP = "ODpendingCount", CompOffP = "COffpendingCount";
+    const string LeaveP = "leavependingCount", LeaveF = "leaveforwCount", OdP = "ODpendingCount", OdA = "ODApprCount", CompOffP = "COffpendingCount";
 
     static string Text(Element page, string name) => Find<Label>(page, name).Text;
 
@@ -154,7 +154,8 @@ public class ApprovalTests : AppTest
     public async Task Bulk_approve_saves_on_duty_and_comp_off_which_adds_to_the_balance()
     {
         await Apply(105, Days[0], "Site survey", true);
-        var page = await Decide(await Tile("1002", "00 00 00 01 00 00 03 00 01", OdP), "Approve", "Fine", "OnDuty approval request saved", "00 00 00 00 00 01 03 00 01", "Site survey");
+        var page = await Decide(await Tile("1002", "00 00 00 01 00 00 03 00 01", OdP), "Approve", "Fine & thanks", "OnDuty approval request saved", "00 00 00 00 00 01 03 00 01", "Site survey");
+        Assert.Equal("Fine & thanks", Text(await Row(await Tile(page, OdA), 0), "lblSanctioningAuthorityComments"));
         page = await Decide(await Tile(page, CompOffP), "Approve", "Thanks", CompOffSaved, "00 00 00 00 00 01 02 00 02", "Support on the weekend");
         var bulk = await Tile(page, CompOffP);
         Tap(WithText(bulk, "Reject"));
@@ -178,12 +179,12 @@ public class ApprovalTests : AppTest
         Assert.Equal(new[] { "1001", "Arun Kumar( 1001 )", "CL / Leave", $"{Mdy(Days[0])} To {Mdy(Days[0])} (1.0 Day )", "First half - Second half", "Family function", "Pending" },
             Texts(single, "lblEmployeeIDValue", "lblEmployeeNameValue", "lblLeaveTypeValue", "lblDurationValue", "lblSessionValue", "lblReasonValue", "lblStatusValue"));
         Assert.Equal("forward reject", Options(single));
-        var page = await SaveSingle(single, "forward", "Looks fine", Saved, "00 01 00 01 00 00 03 00 01");
+        var page = await SaveSingle(single, "forward", "Looks fine, see ticket #12", Saved, "00 01 00 01 00 00 03 00 01");
 
         single = await Row(await Tile(page, OdP), 0);
         Assert.Equal(new[] { "Kavya Rao ( 1005 ) ", "Site survey", "Pending" }, Texts(single, "lblEmployeeNameValue", "lblReasonValue", "lblStatusValue"));
         Assert.Equal("approved reject", Options(single));
-        await SaveSingle(single, "approved", "Fine", "Onduty approval request saved", "00 01 00 00 00 01 03 00 01");
+        await SaveSingle(single, "approved", "Fine for visit #2", "Onduty approval request saved", "00 01 00 00 00 01 03 00 01");
     }
 
     [Fact]
@@ -212,7 +213,7 @@ public class ApprovalTests : AppTest
     public async Task Staff_leave_forwarded_then_approved_shows_approved_with_both_comments()
     {
         await Apply(101, Days[0], "Family function");
-        await Decide(await Tile("1002", "01 00 00 00 00 00 03 00 01", LeaveP), "Approve", "Looks fine", Saved, "00 01 00 00 00 00 03 00 01", "Family function");
+        await Decide(await Tile("1002", "01 00 00 00 00 00 03 00 01", LeaveP), "Approve", "Looks fine & noted", Saved, "00 01 00 00 00 00 03 00 01", "Family function");
         await Decide(await Tile("1003", "00 01 00 00 00 00 02 00 01", LeaveF), "Approve", "Enjoy", Saved, "00 00 01 00 00 00 02 00 01", "Family function");
 
         Menu(await LogIn("1001", "arun123"), "Leave & Onduty");
@@ -222,7 +223,7 @@ public class ApprovalTests : AppTest
         list.SelectedItem = list.ItemsSource.Cast<object>().Single();
         var view = await UntilShown<LeaveApplicationView>();
         await Until(() => Text(view, "lblSanctioningAuthorityComments") != null, "the comments");
-        Assert.Equal(new[] { "Meera Nair", Mdy(DateTime.Today), "Looks fine", "Rajesh Iyer", Mdy(DateTime.Today), "Enjoy" },
+        Assert.Equal(new[] { "Meera Nair", Mdy(DateTime.Today), "Looks fine & noted", "Rajesh Iyer", Mdy(DateTime.Today), "Enjoy" },
             Texts(view, "lblReportingTo", "lblReportedDate", "lblReportingToComments", "lblSanctioningAuthority", "lblSanctionedDate", "lblSanctioningAuthorityComments"));
     }
 }

@@ -76,7 +76,7 @@ namespace ZaldaTia.View
                         isCalledBy = calledBy == "Save" ? "Save" : "Reject";
                         if (fromLeaveOrOD == "Leave")
                         {
-                            string data = string.Format("GetbulkLeaveApprovalDetails/json?empApprovalAutoID={0}&LeaveApplication_Id={1}&Remarks={2}&usergroup={3}&calledBy={4}", pm.Empautoid, selectItemlist, editRemarks.Text, pm.Usergroup, isCalledBy);
+                            string data = string.Format("GetbulkLeaveApprovalDetails/json?empApprovalAutoID={0}&LeaveApplication_Id={1}&Remarks={2}&usergroup={3}&calledBy={4}", pm.Empautoid, selectItemlist, Uri.EscapeDataString(editRemarks.Text), pm.Usergroup, isCalledBy);
                             response = await DataService.getDataFromService(stripAddress, data);
                             if (!string.IsNullOrWhiteSpace(response))
                             {
@@ -132,7 +132,7 @@ namespace ZaldaTia.View
                         }
                         else if (fromLeaveOrOD == "OD")
                         {
-                            string list = string.Format("savebulkOndutyApproval/json?odID={0}&usergroup={1}&empAutoID={2}&calledBy={3}&strRemarks={4}", selectItemlist, pm.Usergroup, pm.Empautoid, isCalledBy, editRemarks.Text);
+                            string list = string.Format("savebulkOndutyApproval/json?odID={0}&usergroup={1}&empAutoID={2}&calledBy={3}&strRemarks={4}", selectItemlist, pm.Usergroup, pm.Empautoid, isCalledBy, Uri.EscapeDataString(editRemarks.Text));
                             response = await DataService.getDataFromService(stripAddress, list);
                             if (!string.IsNullOrWhiteSpace(response))
                             {

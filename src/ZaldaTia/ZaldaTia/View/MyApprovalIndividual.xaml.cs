@@ -543,7 +543,7 @@ namespace ZaldaTia.View
                     if (stripAddress != "" && stripAddress != null)
                     {
 
-                        string strResponse = await DataService.getDataFromService(stripAddress, "GetLeaveApprovalDetails/json?empApprovalAutoID=" + Empautoid + "&LeaveApplication_Id=" + leaveAppId + "&Remarks=" + remarks + "&status=" + status + "" ?? "");
+                        string strResponse = await DataService.getDataFromService(stripAddress, "GetLeaveApprovalDetails/json?empApprovalAutoID=" + Empautoid + "&LeaveApplication_Id=" + leaveAppId + "&Remarks=" + Uri.EscapeDataString(remarks) + "&status=" + status + "" ?? "");
                         if (!string.IsNullOrWhiteSpace(strResponse))
                         {
                             if (strResponse != "ConnectFailure")
@@ -632,7 +632,7 @@ namespace ZaldaTia.View
                     if (stripAddress != "" && stripAddress != null)
                     {
 
-                        string strResponse = await DataService.getDataFromService(stripAddress, "SaveODApprovalDetails/json?odId=" + odAppID + "&status=" + status + "&Remarks=" + remarks + "&usergroup=" + usergroup + "&empAutoid=" + Empautoid + "" ?? "");
+                        string strResponse = await DataService.getDataFromService(stripAddress, "SaveODApprovalDetails/json?odId=" + odAppID + "&status=" + status + "&Remarks=" + Uri.EscapeDataString(remarks) + "&usergroup=" + usergroup + "&empAutoid=" + Empautoid + "" ?? "");
                         if (!string.IsNullOrWhiteSpace(strResponse))
                         {
                             if (strResponse != "ConnectFailure")
