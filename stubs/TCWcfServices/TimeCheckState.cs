@@ -629,6 +629,7 @@ public class TimeCheckState
             "reject" or "rejected" => Rejected,
             "approved" when sanc => Approved,
             "forwarded" when rep => Forwarded,
+            "pending" when admin => Pending,
             _ => "",
         };
         if (to == "" || (r.Status == Forwarded && (!sanc || to == Forwarded))) return false;

@@ -173,9 +173,11 @@ public class ApprovalTests : AppTest
         await Apply(101, Days[0], "Family function");
         await Apply(105, Days[1], "Site survey", true);
         Assert.Equal("approved reject", Options(await Row(await Tile("1003", "01 00 00 00 00 00 02 00 01", LeaveP), 0)));
-        Assert.Equal("approved forward pending reject", Options(await Row(await Tile("1004", "01 00 00 01 00 00 03 00 01", LeaveP), 0)));
+        var single = await Row(await Tile("1004", "01 00 00 01 00 00 03 00 01", LeaveP), 0);
+        Assert.Equal("approved forward pending reject", Options(single));
+        await SaveSingle(single, "pending", "Keep it open", Saved, "01 00 00 01 00 00 03 00 01");
 
-        var single = await Row(await Tile("1002", "01 00 00 01 00 00 03 00 01", LeaveP), 0);
+        single = await Row(await Tile("1002", "01 00 00 01 00 00 03 00 01", LeaveP), 0);
         Assert.Equal(new[] { "1001", "Arun Kumar( 1001 )", "CL / Leave", $"{Mdy(Days[0])} To {Mdy(Days[0])} (1.0 Day )", "First half - Second half", "Family function", "Pending" },
             Texts(single, "lblEmployeeIDValue", "lblEmployeeNameValue", "lblLeaveTypeValue", "lblDurationValue", "lblSessionValue", "lblReasonValue", "lblStatusValue"));
         Assert.Equal("forward reject", Options(single));

@@ -452,7 +452,7 @@ namespace ZaldaTia.View
                             }
                             else
                             {
-                                status = "";
+                                status = "Pending";
                             }
                             await saveApprovalData(objParameters.Empautoid, leaveApp, Convert.ToString(txtReason.Text), status);
                         }
@@ -518,7 +518,7 @@ namespace ZaldaTia.View
                             }
                             else
                             {
-                                status = "";
+                                status = "Pending";
                             }
 
                             await saveApprovalODData(objParameters.Empautoid, leaveApp, Convert.ToString(txtReason.Text), status, objParameters.Usergroup);
