@@ -83,6 +83,7 @@ namespace ZaldaTia.View
         {            
             InitializeComponent();
             em.empAutoID = pmEmpautoid;
+            int.TryParse(pmlevelRights, out _LevelRights);
             formatDate = objCom.sysDateTTime();
 
             Calendar_InitializeComponent(dateofjoin, 0);
