@@ -409,6 +409,8 @@ namespace ZaldaTia.View
             {
                 this.width = width;
                 this.height = height;
+                oldFrmDate = dpFromDate.Date;
+                oldToDate = dpToDate.Date;
 
                 if (width > height)
                 {
