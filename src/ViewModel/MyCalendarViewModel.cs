@@ -58,6 +58,7 @@ namespace ZaldaTia.ViewModel
             stripAddress = "";
             objCom = new DataService();
             pm = new Prop_CommonParameters();
+            calendar = new XamForms.Controls.Calendar();
             strdateFormat = "dd/MM/yyyy";
             strdateofJoin = DateTime.Now.ToString();
             formatDate = "MM/dd/yyyy";
