@@ -67,7 +67,10 @@ namespace ZaldaTia.ViewModel
         {
             get
             {
-                currmonstrtDate = CurrentDateTime.AddDays(-(CurrentDateTime.AddDays(-1).Day));
+                if (currmonstrtDate == default(DateTime))
+                {
+                    currmonstrtDate = CurrentDateTime.AddDays(-(CurrentDateTime.AddDays(-1).Day));
+                }
                 return currmonstrtDate;
             }
             set
@@ -80,7 +83,7 @@ namespace ZaldaTia.ViewModel
         {
             get
             {
-                return currentDate = DateTime.Now;
+                return currentDate == default(DateTime) ? currentDate = DateTime.Now : currentDate;
             }
             set
             {
