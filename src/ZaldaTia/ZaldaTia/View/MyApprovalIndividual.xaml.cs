@@ -619,6 +619,8 @@ namespace ZaldaTia.View
             }
             catch (Exception e)
             {
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 await DisplayAlert("Alert", e.ToString(), "Ok");
             }
         }
