@@ -214,6 +214,12 @@ namespace ZaldaTia.View
 
             }
             catch (Exception ex) { await DisplayAlert("Alert", ex.ToString(), "Ok"); }
+            finally
+            {
+                btnSave.IsEnabled = true;
+                btnReject.IsEnabled = true;
+                ActIndi.IsRunning = false;
+            }
 
         }
     }
