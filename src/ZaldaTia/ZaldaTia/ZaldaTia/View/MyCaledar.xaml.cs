@@ -1044,10 +1044,14 @@ namespace ZaldaTia.View
                     await DisplayAlert("Information", "Configure server ip address & port number in settings page", "Ok");
                     await Navigation.PushAsync(new IPaddressettings());
                 }
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 
             }
             catch(Exception ex)
             {
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 await DisplayAlert("Alert", ex.ToString(), "Ok");
             }
             
