@@ -486,7 +486,7 @@ namespace ZaldaTia.View
                 else {
                     if (pm.EmpCodeId == "5550100001" || pm.EmpCodeId == "5550100002")
                     {
-                        await Navigation.PushAsync(new MyApprovalBulk("Pending", pm.EmpCodeId, "Coff"));
+                        await Navigation.PushAsync(new MyApprovalBulk("Forwarded", pm.EmpCodeId, "Coff"));
                     }
                     else
                     {
@@ -508,7 +508,7 @@ namespace ZaldaTia.View
                 else {
                     if (pm.EmpCodeId == "5550100001" || pm.EmpCodeId == "5550100002")
                     {
-                        await Navigation.PushAsync(new MyApprovalBulk("Pending", pm.EmpCodeId, "Coff"));
+                        await Navigation.PushAsync(new MyApprovalBulk("Approved", pm.EmpCodeId, "Coff"));
                     }
                     else
                     {
