@@ -245,6 +245,11 @@ namespace ZaldaTia.Tests
             var next = Enumerable.Range(1, 10).Select(i => new DateTime(DateTime.Today.Year + 1, 1, i)).First(Working);
             await Fill(add, next, next);
             await Alert("Leave date does not fall on the selected year");
+
+            // A server that cannot be reached when the category is picked: the app says so.
+            DependencyService.Get<IPlatformPreferences>().saveString("127.0.0.1:1");
+            Pick(add, "ddlleavegroup", "LOP");
+            await Alert("HttpRequestException");
         }
     }
 }

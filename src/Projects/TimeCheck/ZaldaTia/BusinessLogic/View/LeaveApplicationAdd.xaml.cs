@@ -182,7 +182,7 @@ namespace ZaldaTia.View
             {
                 if (Convert.ToString(ddlleavegroup.SelectedItem) != "-Select-")
                 {
-                    loadLeaveTypes();
+                    await loadLeaveTypes();
                 }
                 else
                 {
@@ -841,7 +841,7 @@ namespace ZaldaTia.View
             else { days = (d3.Days); }
             return (days);
         }
-        public async void loadLeaveTypes()
+        public async Task loadLeaveTypes()
         {
             if (CrossConnectivity.Current.IsConnected)
             {
