@@ -111,8 +111,11 @@ namespace ZaldaTia.Tests
             await Fill(add, Days[3], Days[4]);
             Assert.Equal(new[] { "CL", "SL", "EL" }, Find<Picker>(add, "ddlLeaveType").Items);
             Assert.Equal(new[] { "12", "2" }, new[] { Text(add, "lblAvailableLeavesvalue"), await Counted(add) });
+            Find<Editor>(add, "txtReason").Text = "R&D review";
             await Save(add, "Leave application saved successfully");
-            Assert.Equal($"CL / Leave Pending {Mdy(Days[3])} - {Mdy(Days[4])} 2.0 day(s)", Rows(await Loaded()));
+            var list = await Loaded();
+            Assert.Equal($"CL / Leave Pending {Mdy(Days[3])} - {Mdy(Days[4])} 2.0 day(s)", Rows(list));
+            Assert.Equal("R&D review", Find<ListView>(list, "lvLeaveApp").ItemsSource.Cast<LeaveItems>().Single().Reason);
         }
 
         [Fact]

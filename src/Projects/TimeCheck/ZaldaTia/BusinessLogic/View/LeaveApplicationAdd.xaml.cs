@@ -399,7 +399,7 @@ namespace ZaldaTia.View
                                                                                                                                   "&SessionFrom=" + Convert.ToString(ddlfrmsession.SelectedItem) + "" +
                                                                                                                                   "&SessionTo=" + Convert.ToString(ddlTosession.SelectedItem) + "" +
                                                                                                                                   "&TotalDays=" + Convert.ToString(lblNoDaysvalue.Text) + "" +
-                                                                                                                                  "&Reason=" + Convert.ToString(txtReason.Text) + "" +
+                                                                                                                                  "&Reason=" + Uri.EscapeDataString(Convert.ToString(txtReason.Text)) + "" +
                                                                                                                                   "&RemNoOfDays=" + Convert.ToString(lblAvailableLeavesvalue.Text) + "");
 
                                 if (!string.IsNullOrWhiteSpace(responseResult))
