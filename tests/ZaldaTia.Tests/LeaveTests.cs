@@ -1,5 +1,6 @@
 // Jobs: leave: list and search, apply, view and delete, quota, on the Leave tab of Leave & Onduty.
 using System.Collections.Specialized;
+using System.Globalization;
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.CustomControls;
@@ -232,6 +233,14 @@ namespace ZaldaTia.Tests
             await Fill(add, past, past);
             await Counted(add);
             await Save(add, "Entry for past day(s) is not allowed");
+
+            // Nor a coming day after the twelfth on a day-first device (if one is left this year).
+            if (!Year.Any(d => d > DateTime.Today && d.Day > 12)) return;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            var coming = Year.First(d => d > DateTime.Today && d.Day > 12);
+            await Fill(add, coming, coming);
+            await Counted(add);
+            await Save(add, "Leave application saved successfully");
         }
 
         [Fact]

@@ -5,6 +5,7 @@ namespace ZaldaTia.View
     using Rg.Plugins.Popup.Extensions;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Threading.Tasks;
     using ZaldaTia.Model;
     using Xamarin.Forms;
@@ -1113,10 +1114,10 @@ namespace ZaldaTia.View
         {
             try
             {
-                strFromDateTime = DateTimeConvertion(formatDate, dpFromDate.Date.ToString("MM/dd/yyyy"), "D");
-                strToDateTime = DateTimeConvertion(formatDate, dpToDate.Date.ToString("MM/dd/yyyy"), "D");
-                DateTime datefromdate = DateTime.Parse(strToDateTime);
-                DateTime datetodate = DateTime.Parse(strFromDateTime);
+                strFromDateTime = DateTimeConvertion(formatDate, dpFromDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
+                strToDateTime = DateTimeConvertion(formatDate, dpToDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
+                DateTime datefromdate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
+                DateTime datetodate = DateTime.Parse(strFromDateTime, CultureInfo.InvariantCulture);
                 TimeSpan ts = datefromdate.Subtract(datetodate);
                 if (ts.Days >= 0)
                 {
@@ -1169,9 +1170,9 @@ namespace ZaldaTia.View
         {
             try
             {
-                strFromDateTime = DateTimeConvertion(formatDate, dpFromDate.Date.ToString("MM/dd/yyyy"), "D");
+                strFromDateTime = DateTimeConvertion(formatDate, dpFromDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
                 DateTime datenow = DateTime.Now;
-                DateTime datefromdate = DateTime.Parse(strFromDateTime);
+                DateTime datefromdate = DateTime.Parse(strFromDateTime, CultureInfo.InvariantCulture);
                 TimeSpan ts = datefromdate.Subtract(datenow);
                 if (ts.Days >= 0) { IsValid_FromDate = true; }
                 else { IsValid_FromDate = false; }
@@ -1191,11 +1192,11 @@ namespace ZaldaTia.View
         {
             try
             {
-                /*Date Conversion*/ strToDateTime = DateTimeConvertion(formatDate, dpToDate.Date.ToString("MM/dd/yyyy"), "D");
+                /*Date Conversion*/ strToDateTime = DateTimeConvertion(formatDate, dpToDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
 
                 /*Current date*/
                 DateTime datenow = DateTime.Now;
-                /*Converting from date*/ DateTime datetodate = DateTime.Parse(strToDateTime);
+                /*Converting from date*/ DateTime datetodate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
                 /*date now minus to date*/ TimeSpan ts = datetodate.Subtract(datenow);
                 if (ts.Days >= 0) { IsValid_ToDate = true; }
                 else { IsValid_ToDate = false; }
