@@ -146,6 +146,8 @@ namespace ZaldaTia.Tests
             await Delete(view, "Leave application deleted successfully");
             await Until(() => Shown is LeaveApplicationListPage l && l != list, "the Leave tab");
             Assert.Matches("^[^,]+Approved[^,]+$", Rows(await Loaded()));
+            Tap(WithText(Shown, "Home")); // the rebuilt tab keeps Arun's mobile clock-in
+            Assert.True(((StackLayout)WithText(await UntilShown<LandingPage>(), "Clock In").Parent.Parent).IsVisible);
         }
 
         [Fact]

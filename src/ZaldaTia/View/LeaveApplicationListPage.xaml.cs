@@ -283,7 +283,7 @@ namespace ZaldaTia.View
             {
                 if (e.SelectedItem == null)
                     return;
-                await Navigation.PushPopupAsync(new LeaveApplicationView(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, "01/01/1900", "01/01/1900", (e.SelectedItem as LeaveItems).LeaveAppID, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights));
+                await Navigation.PushPopupAsync(new LeaveApplicationView(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, "01/01/1900", "01/01/1900", (e.SelectedItem as LeaveItems).LeaveAppID, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, pm.isMobileClockInOutEnabled));
                 ((ListView)sender).SelectedItem = null;
             }
             catch (Exception ex)

@@ -18,7 +18,7 @@ namespace ZaldaTia.View
         int Empautoid, intleaveAppID;
         Prop_CommonParameters objParameters = new Prop_CommonParameters();
         public LeaveApplicationView(string pmlevelRights, string pmEmpCodeId, string pmEmpFirstName, string pmUsergroup, string pmParentid, int pmEmpautoid, string pmGrade, string dateformat,
-            string dateofjoin, string leaveAppID, string pmactive_yearID, string FY_StartDate, string FY_EndDate, byte[] imagebytes, string hasSpecialRights)
+            string dateofjoin, string leaveAppID, string pmactive_yearID, string FY_StartDate, string FY_EndDate, byte[] imagebytes, string hasSpecialRights, string approvalprivilege, bool ismobi_ClockIn_Out_required)
         {
             InitializeComponent();
             LoadLeaveDetailsBasedOnID(leaveAppID);
@@ -40,6 +40,8 @@ namespace ZaldaTia.View
             objParameters.FY_EndDate = FY_EndDate;
             objParameters.image = imagebytes;
             objParameters.hasSpecialRights = hasSpecialRights;
+            objParameters.approvalprivilege = approvalprivilege;
+            objParameters.isMobileClockInOutEnabled = ismobi_ClockIn_Out_required;
         }
 
         private async void LoadLeaveDetailsBasedOnID(String leaveAppID)
