@@ -196,6 +196,8 @@ namespace ZaldaTia.Tests
             var shown = (OndutyListPage)Shown;
             await Until(() => Rows(shown).Count == 1, "the list without it");
             Assert.EndsWith("| Keep", Rows(shown)[0]);
+            Tap(WithText(shown, "Home")); // the rebuilt tab keeps Kavya's mobile clock-in
+            Assert.True(((StackLayout)WithText(await UntilShown<LandingPage>(), "Clock In").Parent.Parent).IsVisible);
         }
 
         [Fact]

@@ -241,7 +241,7 @@ namespace ZaldaTia.View
                 var state = (sender as ListView);             
 
                 await Navigation.PushPopupAsync(new OndutyView(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
-                                                "01/01/1900", "01/01/1900", (e.SelectedItem as OnDutyItems).OndutyID, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights));
+                                                "01/01/1900", "01/01/1900", (e.SelectedItem as OnDutyItems).OndutyID, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, pm.isMobileClockInOutEnabled));
                 state.SelectedItem = null;
             }
             catch (Exception ee)

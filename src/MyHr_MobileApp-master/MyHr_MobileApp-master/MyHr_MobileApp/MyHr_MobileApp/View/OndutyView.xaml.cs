@@ -34,7 +34,7 @@ namespace ZaldaTia.View
             lblReasonValue.Text = "Going to native place for formality pooja";
         }
         public OndutyView(string pmlevelRights, string pmEmpCodeId, string pmEmpFirstName, string pmUsergroup, string pmParentid,
-                        int pmEmpautoid, string pmGrade, string dateformat, string dateofjoin, string ODId, string pmactive_yearID, string FY_StartDate, string FY_EndDate, byte[] imagebytes, string hasSpecialRights)
+                        int pmEmpautoid, string pmGrade, string dateformat, string dateofjoin, string ODId, string pmactive_yearID, string FY_StartDate, string FY_EndDate, byte[] imagebytes, string hasSpecialRights, string approvalprivilege, bool ismobi_ClockIn_Out_required)
         {
             InitializeComponent();
             LoadingOnDutyDetails(ODId);
@@ -54,6 +54,8 @@ namespace ZaldaTia.View
             objParameters.FY_EndDate = FY_EndDate;
             objParameters.image = imagebytes;
             objParameters.hasSpecialRights = hasSpecialRights;
+            objParameters.approvalprivilege = approvalprivilege;
+            objParameters.isMobileClockInOutEnabled = ismobi_ClockIn_Out_required;
         }
 
         async void LoadingOnDutyDetails(string ondutyID)
