@@ -227,6 +227,14 @@ namespace ZaldaTia.Tests
             Assert.Equal("0", Text(add, "lblAvailableLeavesvalue"));
             await Counted(add);
             await Save(add, "Remaining number of days should not be Zero. verify your quota");
+            // Comp Off picked after another category offers its one type alone.
+            var types = Find<Picker>(add, "ddlLeaveType");
+            Pick(add, "ddlleavegroup", "Leave");
+            await Until(() => types.Items.Contains("CL"), "the types");
+            Pick(add, "ddlleavegroup", "Comp Off");
+            await Until(() => types.Items.Contains("Others"), "the Comp Off type");
+            Assert.Equal(new[] { "Others" }, types.Items);
+            Assert.Equal("Others", types.SelectedItem);
 
             // Staff without special rights may not enter past days (if a working day of this year is past).
             if (!Year.Any(d => d < DateTime.Today)) return;

@@ -908,6 +908,7 @@ namespace ZaldaTia.View
                                     payrollConfig = leavetype.payrollConfig;
                                 }
                             }
+                            ddlLeaveType.Items.Clear();
                             ddlLeaveType.Items.Add("Others");
                             ddlLeaveType.SelectedIndex = 0;
                         }
