@@ -57,6 +57,8 @@ namespace ZaldaTia.Tests
 
             await Reloaded(list, () => Tap(WithText(list, "Reset")));
             Assert.Equal(3, Rows(list).Count);
+            await Reloaded(list, () => Find<ListView>(list, "lvOD").BeginRefresh()); // a pull after Reset shows all too
+            Assert.Equal(3, Rows(list).Count);
         }
 
         [Fact]

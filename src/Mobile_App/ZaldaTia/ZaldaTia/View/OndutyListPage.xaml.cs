@@ -217,6 +217,8 @@ namespace ZaldaTia.View
         private void Button_Clicked(object sender, EventArgs e)
         {           
             dpToDate.Date = dpFromDate.Date = DateTime.Now.Date;
+            dpFromDate.EnterText = "From Date";
+            dpToDate.EnterText = "To Date";
             GetIndividualEmployeeOnDutyDetails(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, "01/01/1900", "01/01/1900");
         }
 
