@@ -91,7 +91,7 @@ namespace ZaldaTia.View
                 stripAddress = ba.getConfiguredIPAddressDetails();
                 if (stripAddress != "" && stripAddress != null)
                 {
-                    string str = await DataService.getDataFromService(stripAddress, "GetIndividualEmployeeOnDutyDetails/json?" + "LevelRights=" + LevelRights + "&EmpCodeId=" + EmpCodeId + "&EmpFirstName=" + EmpFirstName + "&Leavefrom=" + fromDate + "&Leaveto=" + toDate + "&strSwipeCard=&Usergroup=" + Usergroup + "&Parentid=" + Parentid + "&Empautoid=" + Empautoid + "&Grade=" + Grade );
+                    string str = await DataService.getDataFromService(stripAddress, "GetIndividualEmployeeOnDutyDetails/json?" + "LevelRights=" + LevelRights + "&EmpCodeId=" + EmpCodeId + "&EmpFirstName=" + Uri.EscapeDataString(EmpFirstName) + "&Leavefrom=" + fromDate + "&Leaveto=" + toDate + "&strSwipeCard=&Usergroup=" + Usergroup + "&Parentid=" + Parentid + "&Empautoid=" + Empautoid + "&Grade=" + Grade );
                     if (!string.IsNullOrWhiteSpace(str))
                     {
                         if (str != "ConnectFailure")
@@ -128,6 +128,8 @@ namespace ZaldaTia.View
             }
             catch (Exception er)
             {
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 await DisplayAlert("Alert", er.ToString(), "Ok");
             }
 
