@@ -182,9 +182,10 @@ namespace ZaldaTia.View
                 }
                 progressbar.IsVisible = false;
                 ActIndi.IsRunning = false;
+                btnSave.IsEnabled = true;
             }
             catch (Exception ex)
-            { btnSave.IsEnabled = true; await DisplayAlert("Alert", ex.ToString(), "Ok"); }
+            { btnSave.IsEnabled = true; progressbar.IsVisible = false; ActIndi.IsRunning = false; await DisplayAlert("Alert", ex.ToString(), "Ok"); }
         }
         private void dpFromdate_DateSelected(object sender, DateChangedEventArgs e)
         {
