@@ -68,7 +68,7 @@ namespace ZaldaTia.View
                     stripAddress = ba.getConfiguredIPAddressDetails();
                     if (stripAddress != "" && stripAddress != null)
                     {
-                        var item = await DataService.getDataFromService(stripAddress, "LeaveDetails/json?LevelRights="+ LevelRights+"&EmpCodeId="+ EmpCodeId+"&EmpFirstName="+ EmpFirstName + "&Leavefrom="+ fromDate + "&Leaveto="+ toDate + "&strSwipeCard=&Usergroup="+ Usergroup + "&Parentid="+ Parentid + "&Empautoid="+ Empautoid + "&Grade="+ Grade);
+                        var item = await DataService.getDataFromService(stripAddress, "LeaveDetails/json?LevelRights="+ LevelRights+"&EmpCodeId="+ EmpCodeId+"&EmpFirstName="+ Uri.EscapeDataString(EmpFirstName) + "&Leavefrom="+ fromDate + "&Leaveto="+ toDate + "&strSwipeCard=&Usergroup="+ Usergroup + "&Parentid="+ Parentid + "&Empautoid="+ Empautoid + "&Grade="+ Grade);
                         if (!string.IsNullOrWhiteSpace(item))
                         {
                             if (item != "ConnectFailure") 
@@ -236,6 +236,7 @@ namespace ZaldaTia.View
                 if (pm.EmpCodeId == "5550100001" || pm.EmpCodeId == "5550100002")
                 {
                     LoadLeaveDetailsTesting();
+                    lvLeaveApp.IsRefreshing = false;
                 }
                 else
                 {
