@@ -825,11 +825,15 @@ namespace ZaldaTia.View
                 }
                 progressbar.IsVisible = false;
                 ActIndi.IsRunning = false;
+                btnSave.IsEnabled = true;
+                btnRest.IsEnabled = true;
             }
             catch (Exception ex)
             {
                 btnSave.IsEnabled = true;
                 btnRest.IsEnabled = true;
+                progressbar.IsVisible = false;
+                ActIndi.IsRunning = false;
                 await DisplayAlert("Alert", ex.ToString(), "Ok");
             }
         }
