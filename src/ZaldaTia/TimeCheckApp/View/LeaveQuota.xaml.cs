@@ -72,7 +72,7 @@ namespace ZaldaTia.View
                 };
 
                 lvLop.ItemsSource = listLOPleaves;
-                lvLop.HeightRequest = ((10 * listbalanceLeaves.Count) + 30 * listbalanceLeaves.Count);
+                lvLop.HeightRequest = ((10 * listLOPleaves.Count) + 30 * listLOPleaves.Count);
 
                 List<OthersLeaveQuota> listOtherLeaves = new List<OthersLeaveQuota>
                 {
@@ -87,7 +87,7 @@ namespace ZaldaTia.View
 
                 };
 
-                lvOthers.HeightRequest = ((10 * listbalanceLeaves.Count) + 30 * listbalanceLeaves.Count);
+                lvOthers.HeightRequest = ((10 * listOtherLeaves.Count) + 30 * listOtherLeaves.Count);
                 lvOthers.ItemsSource = listOtherLeaves;
 
                 grdQuota.HeightRequest = overall + 20;
