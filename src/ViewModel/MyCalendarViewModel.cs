@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using XamForms.Controls;
 using Xamarin.Forms;
 using ZaldaTia.Model;
@@ -192,7 +193,7 @@ namespace ZaldaTia.ViewModel
                             List<ReportItems> results = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ReportItems>>(re);
                             foreach (ReportItems rpt in results)
                             {
-                                DateTime dt1 = DateTime.Parse(objCom.DateTimeConvertion(formatDate, rpt.Date, "D"));
+                                DateTime dt1 = DateTime.Parse(objCom.DateTimeConvertion(formatDate, rpt.Date, "D"), CultureInfo.InvariantCulture);
                                 switch (rpt.FirstSession)
                                 {
                                     case "Absent":
