@@ -39,8 +39,8 @@ public static class TimeCheckServer
     }
 }
 
-// The raw query string as the app builds it: values are not encoded by the app (a '+' stays a '+'),
-// names are matched without regard to case (the app spells the same parameter many ways).
+// The raw query string as the app builds it: the app encodes only the free-text values, so the others come raw
+// (a '+' stays a '+'); names are matched without regard to case (the app spells the same parameter many ways).
 public class Query
 {
     readonly Dictionary<string, string> values = new(StringComparer.OrdinalIgnoreCase);
