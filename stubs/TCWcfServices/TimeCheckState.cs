@@ -1,6 +1,6 @@
 // Stand-in for the TimeCheck server (TCWcfServices.svc), not the real one: the state it keeps and the rules
 // its answers follow. Every answer is computed from the seed, the earlier calls and the request.
-// Bodies: "shape S" is an array of one object (the app strips the first and last character), "shape D" is plain.
+// Bodies: Stripped(...) is an array of one object (the app strips the first and last character), Plain(...) is the object itself.
 using System.Globalization;
 using System.Text.Encodings.Web;
 using System.Text.Json;

@@ -1,4 +1,4 @@
-// Jobs: approvals: counts, lists, bulk and single approve, forward or reject, from My Approvals.
+// Approvals: counts, lists, bulk and single approve, forward or reject, from My Approvals.
 using Messier16.Forms.Controls;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

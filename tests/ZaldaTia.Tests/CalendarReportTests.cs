@@ -1,4 +1,4 @@
-// Jobs: my calendar, a date's details, reports, for Kavya Rao (1005): the seed's punches, weekly offs and
+// My calendar, a date's details, reports, for Kavya Rao (1005): the seed's punches, weekly offs and
 // holidays, and an approved leave (CL) and on-duty made through the server's own operations.
 using Xamarin.Forms;
 using XamForms.Controls;

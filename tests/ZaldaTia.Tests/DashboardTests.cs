@@ -1,4 +1,4 @@
-// Jobs: menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts.
+// Menu and dashboard, clock in and out, the dashboard's tiles, the demo accounts.
 using System.Globalization;
 using Xamarin.Forms;
 using Xunit;

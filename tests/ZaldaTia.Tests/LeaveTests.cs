@@ -1,4 +1,4 @@
-// Jobs: leave: list and search, apply, view and delete, quota, on the Leave tab of Leave & Onduty.
+// Leave: list and search, apply, view and delete, quota, on the Leave tab of Leave & Onduty.
 using System.Collections.Specialized;
 using System.Globalization;
 using Xamarin.Forms;

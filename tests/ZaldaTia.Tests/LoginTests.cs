@@ -1,4 +1,4 @@
-// Jobs: server settings, login, forgot password, logout, connectivity.
+// Server settings, login, forgot password, logout, connectivity.
 using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs: on-duty: list and search, apply, view and delete, on the Onduty tab of Leave & Onduty.
+// On-duty: list and search, apply, view and delete, on the Onduty tab of Leave & Onduty.
 using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.CustomControls;

@@ -1,4 +1,4 @@
-// Jobs: my profile: view, pick a photo, update, back and home.
+// My profile: view, pick a photo, update, back and home.
 using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 using Xunit;
