@@ -11,7 +11,7 @@ namespace ZaldaTia
 {
     public class DataService
     {
-        public static async Task GetAllNewsAsync(string uri,string queryString, Action<IEnumerable<LeaveItems>> action)
+        public static async Task GetLeaveItemsAsync(string uri,string queryString, Action<IEnumerable<LeaveItems>> action)
         {
             try
             {               
@@ -19,8 +19,8 @@ namespace ZaldaTia
                 var response = await httpClient.GetAsync(queryString);
                 if ((response.StatusCode == System.Net.HttpStatusCode.OK))
                 {
-                    var mRootObject = JsonConvert.DeserializeObject<IEnumerable<LeaveItems>>(await response.Content.ReadAsStringAsync());
-                    action.Invoke(mRootObject);
+                    var leaveItems = JsonConvert.DeserializeObject<IEnumerable<LeaveItems>>(await response.Content.ReadAsStringAsync());
+                    action.Invoke(leaveItems);
                 }                
             }
             catch (Exception ex)
@@ -60,19 +60,19 @@ namespace ZaldaTia
             string strMonth = "";
             
             //-----FETCH MONTH----
-            int iIndex = Format.IndexOf("MMM");
-            if (iIndex == -1)
+            int iMonthTextIndex = Format.IndexOf("MMM");
+            if (iMonthTextIndex == -1)
             {
-                int iIndex1 = Format.IndexOf("MM");
-                if (iIndex1 >= 0)
+                int iMonthIndex = Format.IndexOf("MM");
+                if (iMonthIndex >= 0)
                 {
-                    iMonthStart = iIndex1;
+                    iMonthStart = iMonthIndex;
                     iMonthLen = 2;
                 }
             }
             else
             {
-                iMonthStart = iIndex;
+                iMonthStart = iMonthTextIndex;
                 iMonthLen = 3;
             }
             if (iMonthStart != -2)
@@ -97,19 +97,19 @@ namespace ZaldaTia
             int iYearStart = -2; // -2 NA condition, -1 Text, 0  For yy or yyyy, 
             int iYearLen = 0;
             string strYear = "";
-            int iIndex2 = Format.IndexOf("yyyy");
-            if (iIndex2 == -1)
+            int iYearIndex = Format.IndexOf("yyyy");
+            if (iYearIndex == -1)
             {
-                int iIndex1 = Format.IndexOf("yy");
-                if (iIndex1 >= 0)
+                int iShortYearIndex = Format.IndexOf("yy");
+                if (iShortYearIndex >= 0)
                 {
-                    iYearStart = iIndex1;
+                    iYearStart = iShortYearIndex;
                     iYearLen = 2;
                 }
             }
             else
             {
-                iYearStart = iIndex2;
+                iYearStart = iYearIndex;
                 iYearLen = 4;
             }
             if (iYearStart != -2)
@@ -118,7 +118,7 @@ namespace ZaldaTia
             }
             string strConveDate = "";
 
-            if (iIndex >= 0)
+            if (iMonthTextIndex >= 0)
             {
                 strConveDate = strDay + "/" + strMonth + "/" + strYear;
             }
@@ -143,19 +143,19 @@ namespace ZaldaTia
             int iHourLen = 0;
             string strHour = "00";
 
-            int iIndex3 = Format.IndexOf("hh");
-            if (iIndex3 == -1)
+            int iHour12Index = Format.IndexOf("hh");
+            if (iHour12Index == -1)
             {
-                int iIndex4 = Format.IndexOf("HH");
-                if (iIndex4 >= 0)
+                int iHour24Index = Format.IndexOf("HH");
+                if (iHour24Index >= 0)
                 {
-                    iHourStart = iIndex4;
+                    iHourStart = iHour24Index;
                     iHourLen = 2;
                 }
             }
             else
             {
-                iHourStart = iIndex3;
+                iHourStart = iHour12Index;
                 iHourLen = 2;
             }
             if (iHourStart != -2)
@@ -167,10 +167,10 @@ namespace ZaldaTia
             int iMinuteLen = 0;
             string strMinute = "00";
 
-            int iIndex5 = Format.IndexOf("mm");            
-            if (iIndex5 >= 0)
+            int iMinuteIndex = Format.IndexOf("mm");            
+            if (iMinuteIndex >= 0)
             {
-                iMinuteStart = iIndex5;
+                iMinuteStart = iMinuteIndex;
                 iMinuteLen = 2;
             }
             if (iMinuteStart != -2)
@@ -181,10 +181,10 @@ namespace ZaldaTia
             int iSecondsStart = -2; // -2 NA condition, -1 Text, 0  for ss, 
             int iSecondsLen = 0;
             string strSeconds = "00";   
-            int iIndex6 = Format.IndexOf("ss");
-            if(iIndex6>= 0)
+            int iSecondsIndex = Format.IndexOf("ss");
+            if(iSecondsIndex>= 0)
             {
-                iSecondsStart = iIndex6;
+                iSecondsStart = iSecondsIndex;
                 iSecondsLen = 2;
             }
             if (iSecondsStart != -2)
@@ -195,10 +195,10 @@ namespace ZaldaTia
             int iMeridianStart = -2; // -2 NA condition, -1 Text, 0  for tt, 
             int iMeridianLen = 0;
             string strMeridian = "";  
-            int iIndex7 = Format.IndexOf("tt");   
-            if (iIndex7 >= 0)
+            int iMeridianIndex = Format.IndexOf("tt");   
+            if (iMeridianIndex >= 0)
             {
-                iMeridianStart = iIndex7;
+                iMeridianStart = iMeridianIndex;
                 iMeridianLen = 2;
             }
             if (iMeridianStart != -2)
@@ -208,7 +208,7 @@ namespace ZaldaTia
 
             string strConveTime = "";
 
-            if (iIndex7 >= 0)
+            if (iMeridianIndex >= 0)
             {
                 strConveTime = strHour + ":" + strMinute + ":" + strSeconds + " " + strMeridian;
             }
@@ -243,7 +243,7 @@ namespace ZaldaTia
 
             return "";
         }
-        public string sysDateTTime()
+        public string sysDateFormat()
         {
             switch (CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern)
             {

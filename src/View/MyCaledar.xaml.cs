@@ -31,7 +31,7 @@ namespace ZaldaTia.View
         public MyCaledar(string Tempid)
         {
             InitializeComponent();
-            formatDate = objCom.sysDateTTime();
+            formatDate = objCom.sysDateFormat();
            
             calendar = new Calendar
             {
@@ -84,7 +84,7 @@ namespace ZaldaTia.View
             InitializeComponent();
             em.empAutoID = pmEmpautoid;
             int.TryParse(pmlevelRights, out _LevelRights);
-            formatDate = objCom.sysDateTTime();
+            formatDate = objCom.sysDateFormat();
 
             Calendar_InitializeComponent(dateofjoin, 0);
             selectedDate = DateTime.Now.AddDays((-DateTime.Now.Day + 1));

@@ -44,7 +44,7 @@ namespace ZaldaTia.View
             this.Onload_getLeaveCountDetails(pmUsergroup, pmEmpautoid);
             this.Onload_getODCountDetails(pmUsergroup, pmEmpautoid);
             this.Onload_getCoffLeaveCountDetails(pmUsergroup, pmEmpautoid);
-            formatDate = objCom.sysDateTTime();
+            formatDate = objCom.sysDateFormat();
         }
         public Myapproval(string TempID)
         {
