@@ -969,7 +969,7 @@ namespace ZaldaTia.View
                 if (GetIPAddress != "" && GetIPAddress != null)
                 {
 
-                    string leave = "0";
+                    string leaveTypeId = "0";
 
                     if (Convert.ToString(ddlleavegroup.SelectedItem) != "Comp Off")
                     {
@@ -977,18 +977,18 @@ namespace ZaldaTia.View
                         {
                             if (Convert.ToString(ddlLeaveType.SelectedItem) == leavetype.LeaveTypeName)
                             {
-                                leave = Convert.ToString(leavetype.LeaveTypeId);
+                                leaveTypeId = Convert.ToString(leavetype.LeaveTypeId);
                                 break;
                             }
                         }
                     }
                     else if (Convert.ToString(ddlleavegroup.SelectedItem) == "Comp Off")
                     {
-                        leave = "Others";
+                        leaveTypeId = "Others";
                     }
 
                     string responseResult = await DataService.getDataFromService(GetIPAddress, "NumberOfDaysApplied/json?gstrleavetypename=" + ddlleavegroup.SelectedItem +
-                                                                                "&LeaveTypeId=" + leave +
+                                                                                "&LeaveTypeId=" + leaveTypeId +
                                                                                "&FromDate=" + dpFromDate.Date.ToString("MM/dd/yyyy") +
                                                                                 "&ToDate=" + dpToDate.Date.ToString("MM/dd/yyyy") +
                                                                                 "&EmployeeAutoID=" + pm.Empautoid +
@@ -1121,9 +1121,9 @@ namespace ZaldaTia.View
             {
                 strFromDateTime = DateTimeConvertion(formatDate, dpFromDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
                 strToDateTime = DateTimeConvertion(formatDate, dpToDate.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "D");
-                DateTime datefromdate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
-                DateTime datetodate = DateTime.Parse(strFromDateTime, CultureInfo.InvariantCulture);
-                TimeSpan ts = datefromdate.Subtract(datetodate);
+                DateTime datetodate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
+                DateTime datefromdate = DateTime.Parse(strFromDateTime, CultureInfo.InvariantCulture);
+                TimeSpan ts = datetodate.Subtract(datefromdate);
                 if (ts.Days >= 0)
                 {
                     IsValid_BothFromToDate = true;
@@ -1201,7 +1201,7 @@ namespace ZaldaTia.View
 
                 /*Current date*/
                 DateTime datenow = DateTime.Now;
-                /*Converting from date*/ DateTime datetodate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
+                /*Converting to date*/ DateTime datetodate = DateTime.Parse(strToDateTime, CultureInfo.InvariantCulture);
                 /*date now minus to date*/ TimeSpan ts = datetodate.Subtract(datenow);
                 if (ts.Days >= 0) { IsValid_ToDate = true; }
                 else { IsValid_ToDate = false; }

@@ -90,9 +90,9 @@ namespace ZaldaTia.View
             selectedDate = DateTime.Now.AddDays((-DateTime.Now.Day + 1));
 
             LoadAttendanceDetails(_LevelRights, pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade,
-                Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
+                selectedDate.ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
             slCalendar.Children.Add(calendar);
-            getPresentLeaveDays(pmEmpCodeId, Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"));
+            getPresentLeaveDays(pmEmpCodeId, selectedDate.ToString("MM/dd/yyyy"));
 
             strdateFormat = dateformat;
             strdateofJoin = dateofjoin;
@@ -155,7 +155,7 @@ namespace ZaldaTia.View
                 DatesFontFamilyOutsideMonth = "Roboto-Regular.ttf#Roboto-Regular",               
             };
             calendar.DatesBackgroundColorOutsideMonth = Color.Gray;
-            difference = demo == 0 ? (Convert.ToDateTime(DateofJoinConvertion(dateofjoin)) - Convert.ToDateTime(DateTime.Now)).TotalDays : 30;
+            difference = demo == 0 ? (Convert.ToDateTime(DateofJoinConvertion(dateofjoin)) - DateTime.Now).TotalDays : 30;
             date.Text = Convert.ToDateTime(DateofJoinConvertion(dateofjoin)).ToString();
             calendar.DatesBackgroundColorOutsideMonth = Color.FromHex("#DEDEDE");
             calendar.DisabledTextColor = Color.White;
@@ -250,11 +250,11 @@ namespace ZaldaTia.View
                 if (empid != "5550100001" && empid != "5550100002")
                 {
                     calendar.SpecialDates = null;
-                    selectedDate = selectedDate.AddMonths(1); ;
+                    selectedDate = selectedDate.AddMonths(1);
 
                     LoadAttendanceDetails(_LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
-                       Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
-                    getPresentLeaveDays(pm.EmpCodeId, Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"));
+                       selectedDate.ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
+                    getPresentLeaveDays(pm.EmpCodeId, selectedDate.ToString("MM/dd/yyyy"));
                 }
                 else
                 {
@@ -276,8 +276,8 @@ namespace ZaldaTia.View
                     calendar.SpecialDates = null;
                     selectedDate = selectedDate.AddMonths(-1);
                     LoadAttendanceDetails(_LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
-                       Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
-                    getPresentLeaveDays(pm.EmpCodeId, Convert.ToDateTime(selectedDate).ToString("MM/dd/yyyy"));
+                       selectedDate.ToString("MM/dd/yyyy"), DateTime.Now.ToString("MM/dd/yyyy"));
+                    getPresentLeaveDays(pm.EmpCodeId, selectedDate.ToString("MM/dd/yyyy"));
                 }
                 else
                 {
@@ -305,7 +305,7 @@ namespace ZaldaTia.View
                     if (i > 4 && i <= 6)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#6963A6"),
@@ -353,7 +353,7 @@ namespace ZaldaTia.View
                     else if (i > 10 && i <= 12)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#25942a"),
@@ -401,7 +401,7 @@ namespace ZaldaTia.View
                     else if (i % 2 == 0 && i % 4 != 0)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#25942a"),
@@ -449,7 +449,7 @@ namespace ZaldaTia.View
                     else if (i % 3 == 0 && i % 6 != 0)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#FF5252"),
@@ -497,7 +497,7 @@ namespace ZaldaTia.View
                     else if (i % 4 == 0 && i % 8 != 0)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#278bba"),
@@ -545,7 +545,7 @@ namespace ZaldaTia.View
                     else if (i % 5 == 0 && i % 10 != 0)
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#ea951a"),
@@ -593,7 +593,7 @@ namespace ZaldaTia.View
                     else
                     {
                         #region
-                        this.sp = new SpecialDate(Convert.ToDateTime(DateTime.Now.AddDays((double)i)))
+                        this.sp = new SpecialDate(DateTime.Now.AddDays(i))
                         {
                             BackgroundColor = Color.White,
                             TextColor = Color.FromHex("#25942a"),
@@ -681,8 +681,8 @@ namespace ZaldaTia.View
                             var ItemList = JsonConvert.DeserializeObject<List<ReportItems>>(Result);
                             foreach (var item in ItemList)
                             {
-                                var DateConversion = item.ProcessDate;
-                                if ((Convert.ToInt16(fromDate.Substring(0, 2))) == DateConversion.Month)
+                                var processDate = item.ProcessDate;
+                                if ((Convert.ToInt16(fromDate.Substring(0, 2))) == processDate.Month)
                                 {
                                     Int32 SizeForStatus = 12;
                                     SizeForStatus = (Device.Idiom == TargetIdiom.Tablet ? 12 : 10);
@@ -690,7 +690,7 @@ namespace ZaldaTia.View
                                     {
                                         case "Absent":
                                             #region
-                                            this.sp = new SpecialDate(DateConversion)
+                                            this.sp = new SpecialDate(processDate)
                                             {
                                                 BackgroundColor = Color.White,
                                                 TextColor = Color.FromHex("#FF5252"),
@@ -736,7 +736,7 @@ namespace ZaldaTia.View
                                         case "Present #":
                                         case "Present (On Duty) ":
                                             #region
-                                            this.sp = new SpecialDate(DateConversion)
+                                            this.sp = new SpecialDate(processDate)
                                             {
                                                 BackgroundColor = Color.White,
                                                 TextColor = Color.FromHex("#25942a"),
@@ -785,7 +785,7 @@ namespace ZaldaTia.View
                                             #region
                                             if (item.HoursWork != "" && item.HoursWork != null && item.HoursWork != "--:--")
                                             {
-                                                this.sp = new SpecialDate(DateConversion)
+                                                this.sp = new SpecialDate(processDate)
                                                 {
                                                     BackgroundColor = Color.White,
                                                     TextColor = Color.FromHex("#ea951a"),
@@ -830,7 +830,7 @@ namespace ZaldaTia.View
                                             }
                                             else
                                             {
-                                                this.sp = new SpecialDate(DateConversion)
+                                                this.sp = new SpecialDate(processDate)
                                                 {
                                                     BackgroundColor = Color.White,
                                                     TextColor = Color.FromHex("#ea951a"),
@@ -881,7 +881,7 @@ namespace ZaldaTia.View
                                             if (item.HoursWork != "" && item.HoursWork != null && item.HoursWork != "--:--")
                                             {
                                                 #region
-                                                this.sp = new SpecialDate(DateConversion)
+                                                this.sp = new SpecialDate(processDate)
                                                 {
                                                     BackgroundColor = Color.White,
                                                     TextColor = Color.FromHex("#278bba"),
@@ -928,7 +928,7 @@ namespace ZaldaTia.View
                                             else
                                             {
                                                 #region
-                                                this.sp = new SpecialDate(DateConversion)
+                                                this.sp = new SpecialDate(processDate)
                                                 {
                                                     BackgroundColor = Color.White,
                                                     TextColor = Color.FromHex("#278bba"),
@@ -976,7 +976,7 @@ namespace ZaldaTia.View
                                             break;
                                         default:
                                             #region
-                                            this.sp = new SpecialDate(DateConversion)
+                                            this.sp = new SpecialDate(processDate)
                                             {
                                                 BackgroundColor = Color.White,
                                                 TextColor = Color.FromHex("#6963A6"),
@@ -1074,7 +1074,7 @@ namespace ZaldaTia.View
                 LandingPage homePage;
                 if (empid == "5550100001" || empid == "5550100002")  //demo account
                 {
-                    homePage = new LandingPage((byte[])null, empid);
+                    homePage = new LandingPage(null, empid);
                 }
                 else
                 {
