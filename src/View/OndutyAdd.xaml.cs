@@ -7,8 +7,7 @@ using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 namespace ZaldaTia.View
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("View\\OndutyAdd.xaml")]
-    public partial class OndutyAdd : Xamarin.Forms.ContentPage
+    public partial class OndutyAdd : ContentPage
     {
         DateTime olddate;
         public OndutyAdd(string pmlevelRights, string pmEmpCodeId, string pmEmpFirstName, string pmUsergroup, string pmParentid, int pmEmpautoid, string pmGrade, string dateformat, string dateofjoin, string pmactive_yearID, string FY_StartDate, string FY_EndDate, byte[] imagebyte, string hasSpecialRights, bool ismobi_ClockIn_Out_required, string appr_privilege)
@@ -73,7 +72,7 @@ namespace ZaldaTia.View
                 {
                     DateTime currentdate = DateTime.Today;
 
-                    if (Convert.ToDateTime(dpFromdate.Date) < currentdate || Convert.ToDateTime(dpToDate.Date) < currentdate)
+                    if (dpFromdate.Date < currentdate || dpToDate.Date < currentdate)
                     {
                         await DisplayAlert("Alert", "OnDuty entry is not allowed for past date", "Ok");
                         return;
@@ -86,21 +85,21 @@ namespace ZaldaTia.View
                 stripAddress = ba.getConfiguredIPAddressDetails();
                 if (stripAddress != "" && stripAddress != null)
                 {
-                    TimeSpan ts = new TimeSpan(tpfrmTime.Time.Hours, tpfrmTime.Time.Minutes, tpfrmTime.Time.Seconds);
-                    DateTime fromTime = System.DateTime.Today.Add(ts);
+                    TimeSpan fromTimeSpan = new TimeSpan(tpfrmTime.Time.Hours, tpfrmTime.Time.Minutes, tpfrmTime.Time.Seconds);
+                    DateTime fromTime = System.DateTime.Today.Add(fromTimeSpan);
                     string fromtime = fromTime.ToString("hh:mm tt");
 
-                    TimeSpan ts1 = new TimeSpan(tptoTime.Time.Hours, tptoTime.Time.Minutes, tptoTime.Time.Seconds);
-                    DateTime totime = System.DateTime.Today.Add(ts1);
+                    TimeSpan toTimeSpan = new TimeSpan(tptoTime.Time.Hours, tptoTime.Time.Minutes, tptoTime.Time.Seconds);
+                    DateTime totime = System.DateTime.Today.Add(toTimeSpan);
                     string toTime = totime.ToString("hh:mm tt");
 
-                    string str1 = await DataService.getDataFromService(stripAddress, "InsertODEntry/json?empid=" + pm.EmpCodeId + "&EmpAutoId=" + pm.Empautoid + "&inTime=" + fromtime + "&outTime=" + toTime + "&reason=" + Uri.EscapeDataString(txtReason.Text) + "&YearSettings_Id=" + pm.active_yearID + "&FrmDate=" + Convert.ToDateTime(dpFromdate.Date).ToString("yyyy/MM/dd") + "&ToDate=" + Convert.ToDateTime(dpToDate.Date).ToString("yyyy/MM/dd")); 
+                    string response = await DataService.getDataFromService(stripAddress, "InsertODEntry/json?empid=" + pm.EmpCodeId + "&EmpAutoId=" + pm.Empautoid + "&inTime=" + fromtime + "&outTime=" + toTime + "&reason=" + Uri.EscapeDataString(txtReason.Text) + "&YearSettings_Id=" + pm.active_yearID + "&FrmDate=" + dpFromdate.Date.ToString("yyyy/MM/dd") + "&ToDate=" + dpToDate.Date.ToString("yyyy/MM/dd")); 
                     
-                    if (!string.IsNullOrWhiteSpace(str1))
+                    if (!string.IsNullOrWhiteSpace(response))
                     {
-                        if (str1 != "ConnectFailure" && str1 != "[]")
+                        if (response != "ConnectFailure" && response != "[]")
                         {
-                            OndutyInsertItems od = JsonConvert.DeserializeObject<OndutyInsertItems>(str1);
+                            OndutyInsertItems od = JsonConvert.DeserializeObject<OndutyInsertItems>(response);
 
                             if (od == null)
                             { }
@@ -154,17 +153,17 @@ namespace ZaldaTia.View
                                 else if (od.status == "SuccessEmailNotSend")
                                 {
                                     await DisplayAlert("Alert", "OnDuty entry saved successfully,but email not sent.", "Ok" );
-                                    Leave_OnDutyTab data = new Leave_OnDutyTab(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat, pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "OD", pm.isMobileClockInOutEnabled);
+                                    Leave_OnDutyTab page = new Leave_OnDutyTab(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat, pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "OD", pm.isMobileClockInOutEnabled);
                                     MainPage md = (MainPage)App.Current.MainPage;
-                                    md.Detail = data; md.IsPresented = false;
+                                    md.Detail = page; md.IsPresented = false;
                                 }
 
                                 else
                                 {
                                     await DisplayAlert("Alert", "OnDuty entry saved successfully", "Ok");
-                                    Leave_OnDutyTab data = new Leave_OnDutyTab(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat, pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "OD", pm.isMobileClockInOutEnabled);
+                                    Leave_OnDutyTab page = new Leave_OnDutyTab(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat, pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "OD", pm.isMobileClockInOutEnabled);
                                     MainPage md = (MainPage)App.Current.MainPage;
-                                    md.Detail = data; md.IsPresented = false;
+                                    md.Detail = page; md.IsPresented = false;
                                 }
                             }
                         }

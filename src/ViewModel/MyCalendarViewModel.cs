@@ -68,15 +68,9 @@ namespace ZaldaTia.ViewModel
             LeftArrowClicked = new Command(() => redirectToPrevMonth(), () => { return !IsBusy; });
             getPresentLeaveDays(pmEmpCodeId, DateTime.Now.AddDays(-(DateTime.Now.Day - 1)).ToString("MM/dd/yyyy"));
             int emptyLevelRights = 0;
-            string empCodeid = pmEmpCodeId;
-            string empFirstName = pmEmpFirstName;
-            string empUsergroup = pmUsergroup;
-            string empParentid = pmParentid;
-            int empEmpautoid = pmEmpautoid;
-            string empGrade = pmGrade;
             string fromDate = Convert.ToDateTime(FY_StartDate).ToString("MM/dd/yyyy");
             string toDate = DateTime.Now.ToString("MM/dd/yyyy");
-            LoadAttendanceDetails(emptyLevelRights, empCodeid, empFirstName, empUsergroup, empParentid, empEmpautoid, empGrade, fromDate, toDate);
+            LoadAttendanceDetails(emptyLevelRights, pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, fromDate, toDate);
         }
 
         public bool IsBusy
@@ -193,24 +187,24 @@ namespace ZaldaTia.ViewModel
                             List<ReportItems> results = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ReportItems>>(re);
                             foreach (ReportItems rpt in results)
                             {
-                                DateTime dt1 = DateTime.Parse(objCom.DateTimeConvertion(formatDate, rpt.Date, "D"), CultureInfo.InvariantCulture);
+                                DateTime rptDate = DateTime.Parse(objCom.DateTimeConvertion(formatDate, rpt.Date, "D"), CultureInfo.InvariantCulture);
                                 switch (rpt.FirstSession)
                                 {
                                     case "Absent":
-                                        sp = new SpecialDate(dt1) { BackgroundColor = Color.FromHex("#FF5252") };
+                                        sp = new SpecialDate(rptDate) { BackgroundColor = Color.FromHex("#FF5252") };
                                         break;
                                     case "Present":
                                     case "Present #":
-                                        sp = new SpecialDate(dt1) { BackgroundColor = Color.FromHex("#81C784") };
+                                        sp = new SpecialDate(rptDate) { BackgroundColor = Color.FromHex("#81C784") };
                                         break;
                                     case "Holiday":
-                                        sp = new SpecialDate(dt1) { BackgroundColor = Color.FromHex("#FFB74D") };
+                                        sp = new SpecialDate(rptDate) { BackgroundColor = Color.FromHex("#FFB74D") };
                                         break;
                                     case "Weekly Off":
-                                        sp = new SpecialDate(dt1) { BackgroundColor = Color.FromHex("#81D4FA") };
+                                        sp = new SpecialDate(rptDate) { BackgroundColor = Color.FromHex("#81D4FA") };
                                         break;
                                     default:
-                                        sp = new SpecialDate(dt1) { BackgroundColor = Color.FromHex("#F06292") };
+                                        sp = new SpecialDate(rptDate) { BackgroundColor = Color.FromHex("#F06292") };
                                         break;
                                 }
                                 lsd.Add(sp);

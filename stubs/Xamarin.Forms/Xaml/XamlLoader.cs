@@ -21,13 +21,6 @@ namespace Xamarin.Forms.Xaml
         public XamlCompilationOptions XamlCompilationOptions { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class XamlFilePathAttribute : Attribute
-    {
-        public XamlFilePathAttribute(string filePath) { FilePath = filePath; }
-        public string FilePath { get; }
-    }
-
     public static class Extensions
     {
         static readonly Dictionary<Assembly, Dictionary<string, XElement>> xamlByClass = new Dictionary<Assembly, Dictionary<string, XElement>>();
