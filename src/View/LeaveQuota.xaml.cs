@@ -54,10 +54,10 @@ namespace ZaldaTia.View
 
                 for (int i = 1; i <= 5; i++)
                 {
-                    LeaveQuotaProperty listLeaves = new LeaveQuotaProperty();
-                    listLeaves.LeaveType = "CL " + i.ToString();
-                    listLeaves.NumberOfDays = i.ToString();
-                    listbalanceLeaves.Add(listLeaves);
+                    LeaveQuotaProperty leaveQuota = new LeaveQuotaProperty();
+                    leaveQuota.LeaveType = "CL " + i.ToString();
+                    leaveQuota.NumberOfDays = i.ToString();
+                    listbalanceLeaves.Add(leaveQuota);
                 }
 
                 lvNormal.ItemsSource = listbalanceLeaves;

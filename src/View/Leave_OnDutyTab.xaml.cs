@@ -9,26 +9,26 @@ namespace ZaldaTia.View
 	public partial class Leave_OnDutyTab : TabbedPage
 	{
         Prop_CommonParameters pm = new Prop_CommonParameters();
-        ZaldaTia.Model.EmployeeBasicDetails e = new Model.EmployeeBasicDetails();
+        ZaldaTia.Model.EmployeeBasicDetails objebd = new Model.EmployeeBasicDetails();
         BaseAddress ba = new BaseAddress();
         DataService objCom = new DataService();
         public Leave_OnDutyTab (string pmlevelRights,string pmEmpCodeId,string pmEmpFirstName,string pmUsergroup,string pmParentid,int pmEmpautoid,string pmGrade,string dateformat,string dateofjoin,string pmactive_yearID,string FY_StartDate,string FY_EndDate,byte[] imagebyte,string hasSpecialRights,string approvalprivilege,string frm,bool ismobi_ClockIn_Out_required)
         {
             InitializeComponent ();
-            NavigationPage p = new NavigationPage(new LeaveApplicationListPage(pmlevelRights,pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege,ismobi_ClockIn_Out_required)) { Title = "Leave" };
-            NavigationPage s = new NavigationPage(new OndutyListPage(pmlevelRights, pmEmpCodeId,pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege, ismobi_ClockIn_Out_required)) { Title = "Onduty" };
-            p.Icon = (FileImageSource)"Tableave.png";
-            s.Icon = (FileImageSource)"TabOD.png";
-            Children.Add(p);
-            Children.Add(s);
+            NavigationPage leaveTab = new NavigationPage(new LeaveApplicationListPage(pmlevelRights,pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege,ismobi_ClockIn_Out_required)) { Title = "Leave" };
+            NavigationPage ondutyTab = new NavigationPage(new OndutyListPage(pmlevelRights, pmEmpCodeId,pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege, ismobi_ClockIn_Out_required)) { Title = "Onduty" };
+            leaveTab.Icon = (FileImageSource)"Tableave.png";
+            ondutyTab.Icon = (FileImageSource)"TabOD.png";
+            Children.Add(leaveTab);
+            Children.Add(ondutyTab);
 
             if (frm == "landing" ||frm== "leave")
             {
-                CurrentPage = p;
+                CurrentPage = leaveTab;
             }
             else if(frm=="OD")
             {
-                CurrentPage = s;
+                CurrentPage = ondutyTab;
             }
                       
             pm.LevelRights = pmlevelRights;
@@ -51,13 +51,13 @@ namespace ZaldaTia.View
         public Leave_OnDutyTab(byte[] imagebyte,string TempID)
         {
             InitializeComponent();
-            NavigationPage p = new NavigationPage(new LeaveApplicationListPage(imagebyte,TempID)) { Title = "Leave" };
-            NavigationPage s = new NavigationPage(new OndutyListPage(imagebyte,TempID)) { Title = "Onduty" };
-            p.Icon = (FileImageSource)"Tableave.png";
-            s.Icon = (FileImageSource)"TabOD.png";
+            NavigationPage leaveTab = new NavigationPage(new LeaveApplicationListPage(imagebyte,TempID)) { Title = "Leave" };
+            NavigationPage ondutyTab = new NavigationPage(new OndutyListPage(imagebyte,TempID)) { Title = "Onduty" };
+            leaveTab.Icon = (FileImageSource)"Tableave.png";
+            ondutyTab.Icon = (FileImageSource)"TabOD.png";
             
-            Children.Add(p);
-            Children.Add(s);
+            Children.Add(leaveTab);
+            Children.Add(ondutyTab);
 
 
         }

@@ -20,10 +20,10 @@ namespace ZaldaTia.ViewModel
     public class LandingViewModel : BaseViewModel
     {
         string notAvailable = "not available";
-        int accuracy = 5;
+        int accuracy = (int)GeolocationAccuracy.Best;
         BaseAddress ba = new BaseAddress();
         DataService objCom = new DataService();
-        EmployeeBasicDetails e = new EmployeeBasicDetails();
+        EmployeeBasicDetails objebd = new EmployeeBasicDetails();
         string currentLocation,latlngAddress;
         CancellationTokenSource cts;
         Geocoder geoCoder;
@@ -300,7 +300,7 @@ namespace ZaldaTia.ViewModel
                 getAttendanceDetails(pmEmpCodeId, pmEmpFirstName);
                 UserName = "Welcome - " + pmEmpFirstName;
                 if (imagebyte != null && imagebyte.Length > 0)
-                    UserImage = e.byteArrayToImage(imagebyte);
+                    UserImage = objebd.byteArrayToImage(imagebyte);
                 else
                     UserImage = "Duser.png";
             }
@@ -376,7 +376,7 @@ namespace ZaldaTia.ViewModel
             {
                 masterDetailRootPage = (MainPage)Xamarin.Forms.Application.Current.MainPage;
                 Page page = new Page();
-                page = pmEmpCodeId == "5550100001" || pmEmpCodeId == "5550100002" ? new Leave_OnDutyTab((byte[])null, pmEmpCodeId) : new Leave_OnDutyTab(pmlevelRights, pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege, "Landing", ismobi_ClockIn_Out_required);
+                page = pmEmpCodeId == "5550100001" || pmEmpCodeId == "5550100002" ? new Leave_OnDutyTab(null, pmEmpCodeId) : new Leave_OnDutyTab(pmlevelRights, pmEmpCodeId, pmEmpFirstName, pmUsergroup, pmParentid, pmEmpautoid, pmGrade, dateformat, dateofjoin, pmactive_yearID, FY_StartDate, FY_EndDate, imagebyte, hasSpecialRights, approvalprivilege, "Landing", ismobi_ClockIn_Out_required);
                 masterDetailRootPage.Detail = page;
                 masterDetailRootPage.IsPresented = false;
             }
@@ -487,11 +487,11 @@ namespace ZaldaTia.ViewModel
                                                 {
                                                     LatlngAddress = approximateAddress;
 
-                                                    TimeSpan t1 = new TimeSpan(System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
-                                                    System.DateTime sumOfTime = System.DateTime.Today.Add(t1);
-                                                    string punchTimeString = sumOfTime.ToString("hh:mm:ss tt");
+                                                    TimeSpan punchTimeSpan = new TimeSpan(System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
+                                                    System.DateTime punchDateTime = System.DateTime.Today.Add(punchTimeSpan);
+                                                    string punchTimeString = punchDateTime.ToString("hh:mm:ss tt");
 
-                                                    string result = await DataService.getDataFromService(ipAddressDetails, "MobileClockInAndOutWithLoc/json?EmployeeId=" + Convert.ToString(EmployeeId).Trim() + "&punchDate=" + Convert.ToDateTime(DateTime.Now).ToString("yyyy/MM/dd") + "&punchTime=" + punchTimeString + "&punchType=" + Convert.ToString(punchType).Trim() + "&UserId=" + Convert.ToString(UserId).Trim() + "&YearSettings_Id=" + Convert.ToString(YearSettings_Id) + "&latitude=" + Convert.ToString(latitude, CultureInfo.InvariantCulture) + "&longitude=" + Convert.ToString(longitude, CultureInfo.InvariantCulture) +"&address=" + Uri.EscapeDataString(approximateAddress) + "");
+                                                    string result = await DataService.getDataFromService(ipAddressDetails, "MobileClockInAndOutWithLoc/json?EmployeeId=" + Convert.ToString(EmployeeId).Trim() + "&punchDate=" + DateTime.Now.ToString("yyyy/MM/dd") + "&punchTime=" + punchTimeString + "&punchType=" + Convert.ToString(punchType).Trim() + "&UserId=" + Convert.ToString(UserId).Trim() + "&YearSettings_Id=" + Convert.ToString(YearSettings_Id) + "&latitude=" + Convert.ToString(latitude, CultureInfo.InvariantCulture) + "&longitude=" + Convert.ToString(longitude, CultureInfo.InvariantCulture) +"&address=" + Uri.EscapeDataString(approximateAddress) + "");
 
                                                     if (!string.IsNullOrWhiteSpace(result))
                                                     {

@@ -39,8 +39,8 @@ namespace ZaldaTia.ViewModel
                 {
                     IsBusy = true;
                     await Task.Delay(10000);
-                    var messagepage = new MainPage(null, UserID);
-                    Application.Current.MainPage = messagepage;
+                    var mainPage = new MainPage(null, UserID);
+                    Application.Current.MainPage = mainPage;
                     IsBusy = false;
                     return;
                 }
@@ -86,7 +86,7 @@ namespace ZaldaTia.ViewModel
                                         await App.Current.MainPage.DisplayAlert("Alert", "Your Software License is expired!", "Ok");
                                         return;
                                     }
-                                    var messagepage = new MainPage(
+                                    var mainPage = new MainPage(
                                                 empbasicDetails.LevelID,
                                                 empbasicDetails.EmployeeCodeID,
                                                 empbasicDetails.EmployeeName,
@@ -105,7 +105,7 @@ namespace ZaldaTia.ViewModel
                                                 empbasicDetails.MenuDetails,
                                                 empbasicDetails.ismobile_ClockInrequired
                                     );
-                                    Application.Current.MainPage = messagepage;
+                                    Application.Current.MainPage = mainPage;
                                 }
                                 else
                                 {
