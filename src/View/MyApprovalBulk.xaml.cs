@@ -46,12 +46,12 @@ namespace ZaldaTia.View
                 List<OndutyApprovalItems> lstOndutyData = new List<OndutyApprovalItems>()
                 {
                     new OndutyApprovalItems(){ empFirstname="Anand",
-                        odfromDate=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(7)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(9)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(11)).ToString("MM/dd/yyyy")),
-                        odtoDate=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(7)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(9)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(11)).ToString("MM/dd/yyyy")),odfromTime="09:00 AM",odtoTime="05:30 PM",
+                        odfromDate=(status=="Pending"?DateTime.Now.AddDays(7).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(9).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(11).ToString("MM/dd/yyyy")),
+                        odtoDate=(status=="Pending"?DateTime.Now.AddDays(7).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(9).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(11).ToString("MM/dd/yyyy")),odfromTime="09:00 AM",odtoTime="05:30 PM",
                         odReason="Going to client place for Timecheck Demo",chkbox=(status=="Approved"?false:true)},
                     new OndutyApprovalItems(){ empFirstname="Anand",
-                        odfromDate=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(8)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(10)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(12)).ToString("MM/dd/yyyy")),
-                        odtoDate=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(8)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(10)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(12)).ToString("MM/dd/yyyy")),odfromTime="09:00 AM",odtoTime="05:30 PM",
+                        odfromDate=(status=="Pending"?DateTime.Now.AddDays(8).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(10).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(12).ToString("MM/dd/yyyy")),
+                        odtoDate=(status=="Pending"?DateTime.Now.AddDays(8).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(10).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(12).ToString("MM/dd/yyyy")),odfromTime="09:00 AM",odtoTime="05:30 PM",
                         odReason="Going to client place for Timecheck Demo",chkbox=(status=="Approved"?false:true)}
                 };
 
@@ -74,13 +74,13 @@ namespace ZaldaTia.View
             {
                 new ApprovalData()
                 {
-                    Duration=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(1)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(1)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(3)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(3)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(5)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(5)).ToString("MM/dd/yyyy")),
+                    Duration=(status=="Pending"?DateTime.Now.AddDays(1).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(1).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(3).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(3).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(5).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(5).ToString("MM/dd/yyyy")),
                     EmpFirstName="Anand",Employeeid="956",LeaveStatus=status,
                     NumberOfDays="1.0",Reason="Going To Native Place for personal work",Chkbox=true
                 },
                 new ApprovalData()
                 {
-                    Duration=(status=="Pending"?DateTime.Now.AddDays(Convert.ToDouble(2)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(2)).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(Convert.ToDouble(4)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(4)).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(Convert.ToDouble(6)).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(Convert.ToDouble(6)).ToString("MM/dd/yyyy")),
+                    Duration=(status=="Pending"?DateTime.Now.AddDays(2).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(2).ToString("MM/dd/yyyy"):status=="Forwarded"?DateTime.Now.AddDays(4).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(4).ToString("MM/dd/yyyy"):DateTime.Now.AddDays(6).ToString("MM/dd/yyyy")+" - "+DateTime.Now.AddDays(6).ToString("MM/dd/yyyy")),
                     EmpFirstName="Anand",Employeeid="956",LeaveStatus=status,Applic_Date="",
                     NumberOfDays="1.0",Reason="Going To Native Place for personal work",Chkbox=true
                 },
@@ -184,7 +184,7 @@ namespace ZaldaTia.View
                     ViewModel.ApprovalMainModel pVM =
                         this.BindingContext as ViewModel.ApprovalMainModel;
                     stripAddress = ba.getConfiguredIPAddressDetails();
-                    string s = "";
+                    string selectedIds = "";
                     if (frm == "Leave")
                     {
                         if (pVM != null)
@@ -199,12 +199,12 @@ namespace ZaldaTia.View
                             {
                                 foreach (ApprovalData items in pVM.selectedApprovalItem)
                                 {
-                                    s = s == "" ? items.LeaveId.ToString() : s + "," + items.LeaveId.ToString();
+                                    selectedIds = selectedIds == "" ? items.LeaveId.ToString() : selectedIds + "," + items.LeaveId.ToString();
                                 }
 
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat,
                                     pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image,
                                     pm.hasSpecialRights, pm.approvalprivilege, "Save", "Leave", "", pm.isMobileClockInOutEnabled), true);
@@ -231,12 +231,12 @@ namespace ZaldaTia.View
                             {
                                 foreach (OndutyApprovalItems items in pVM.selectedodApprovalItem)
                                 {
-                                    s = s == "" ? items.ondutyID.ToString() : s + "," + items.ondutyID.ToString();
+                                    selectedIds = selectedIds == "" ? items.ondutyID.ToString() : selectedIds + "," + items.ondutyID.ToString();
                                 }
 
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
                                     pm.dateformat, pm.dateofjoining, pm.active_yearID,
                                     pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege,
@@ -264,12 +264,12 @@ namespace ZaldaTia.View
                             {
                                 foreach (ApprovalData items in pVM.selectedApprovalItem)
                                 {
-                                    s = s == "" ? items.LeaveId.ToString() : s + "," + items.LeaveId.ToString();
+                                    selectedIds = selectedIds == "" ? items.LeaveId.ToString() : selectedIds + "," + items.LeaveId.ToString();
                                 }
 
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat,
                                     pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image,
                                     pm.hasSpecialRights, pm.approvalprivilege, "Save", "COff", locstatus, pm.isMobileClockInOutEnabled), true);
@@ -306,7 +306,7 @@ namespace ZaldaTia.View
                     stripAddress = ba.getConfiguredIPAddressDetails();
                     ViewModel.ApprovalMainModel pVM =
                         this.BindingContext as ViewModel.ApprovalMainModel;
-                    string s = "";
+                    string selectedIds = "";
                     if (frm == "Leave")
                     {
                         if (pVM != null)
@@ -321,11 +321,11 @@ namespace ZaldaTia.View
                             {
                                 foreach (ApprovalData items in pVM.selectedApprovalItem)
                                 {
-                                    s = s == "" ? items.LeaveId.ToString() : s + "," + items.LeaveId.ToString();
+                                    selectedIds = selectedIds == "" ? items.LeaveId.ToString() : selectedIds + "," + items.LeaveId.ToString();
                                 }
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat,
                                     pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image,
                                     pm.hasSpecialRights, pm.approvalprivilege, "Reject", "Leave", "", pm.isMobileClockInOutEnabled), true);
@@ -352,11 +352,11 @@ namespace ZaldaTia.View
                             {
                                 foreach (OndutyApprovalItems items in pVM.selectedodApprovalItem)
                                 {
-                                    s = s == "" ? items.ondutyID.ToString() : s + "," + items.ondutyID.ToString();
+                                    selectedIds = selectedIds == "" ? items.ondutyID.ToString() : selectedIds + "," + items.ondutyID.ToString();
                                 }
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
                                     pm.dateformat, pm.dateofjoining, pm.active_yearID, pm.FY_StartDate,
                                     pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "Reject", "OD", "", pm.isMobileClockInOutEnabled), true);
@@ -383,11 +383,11 @@ namespace ZaldaTia.View
                             {
                                 foreach (ApprovalData items in pVM.selectedApprovalItem)
                                 {
-                                    s = s == "" ? items.LeaveId.ToString() : s + "," + items.LeaveId.ToString();
+                                    selectedIds = selectedIds == "" ? items.LeaveId.ToString() : selectedIds + "," + items.LeaveId.ToString();
                                 }
                                 await Rg.Plugins.Popup.Extensions.
                                     NavigationExtension.PushPopupAsync(Navigation,
-                                    new ApproveRejectComments(s, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
+                                    new ApproveRejectComments(selectedIds, pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName,
                                     pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, pm.dateformat,
                                     pm.dateofjoining, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, "Reject", "COff", "", pm.isMobileClockInOutEnabled), true);
                             }

@@ -639,11 +639,11 @@ namespace ZaldaTia.View
                         {
                             if (strResponse != "ConnectFailure")
                             {
-                                OndutyApprovalItems resleaveApprovalItem = JsonConvert.DeserializeObject<OndutyApprovalItems>(strResponse);
-                                if (resleaveApprovalItem != null)
+                                OndutyApprovalItems resOndutyApprovalItem = JsonConvert.DeserializeObject<OndutyApprovalItems>(strResponse);
+                                if (resOndutyApprovalItem != null)
                                 {
                                     #region MessageBoxItem.OndutyaSanction
-                                    switch (resleaveApprovalItem.responseMessage)
+                                    switch (resOndutyApprovalItem.responseMessage)
                                     {
                                         case "Alert_OndutyApplicationsavedSanction":
                                             await DisplayAlert("Alert", "Onduty approval request saved", "Ok");

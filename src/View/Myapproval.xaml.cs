@@ -241,7 +241,7 @@ namespace ZaldaTia.View
                 await this.DisplayAlert("Alert", ex.ToString(), "Ok");
             }
         }
-        private async Task LoadLeaveDetails(string strApp, string status) {
+        private async Task LoadApprovalDetails(string strApp, string status) {
             try {
                 if (CrossConnectivity.Current.IsConnected) {
                     stripAddress = ba.getConfiguredIPAddressDetails();
@@ -334,8 +334,8 @@ namespace ZaldaTia.View
             var mainPage = (MainPage)Application.Current.MainPage;
             if(pm.EmpCodeId=="5550100001"|| pm.EmpCodeId == "5550100002")
             {
-                LandingPage bookMark = new LandingPage(null, pm.EmpCodeId);
-                mainPage.Detail = new NavigationPage(bookMark);
+                LandingPage landingPage = new LandingPage(null, pm.EmpCodeId);
+                mainPage.Detail = new NavigationPage(landingPage);
             }
             else
             {
@@ -358,7 +358,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Leave", "Pending");
+                        await LoadApprovalDetails("Leave", "Pending");
                     }
                 }
             }
@@ -380,7 +380,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("OD", "Pending");
+                        await LoadApprovalDetails("OD", "Pending");
                     }
                 }
             }
@@ -402,7 +402,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Leave", "Forwarded");
+                        await LoadApprovalDetails("Leave", "Forwarded");
                     }
                 }
             }
@@ -423,7 +423,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Leave", "Approved");
+                        await LoadApprovalDetails("Leave", "Approved");
                     }
                 }
             }
@@ -446,7 +446,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("OD", "Approved");
+                        await LoadApprovalDetails("OD", "Approved");
                     }
                 }
             }
@@ -468,7 +468,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Coff", "Pending");
+                        await LoadApprovalDetails("Coff", "Pending");
                     }
                 }
             }
@@ -490,7 +490,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Coff", "Forwarded");
+                        await LoadApprovalDetails("Coff", "Forwarded");
                     }
                 }
             }
@@ -512,7 +512,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("Coff", "Approved");
+                        await LoadApprovalDetails("Coff", "Approved");
                     }
                 }
             }
@@ -534,7 +534,7 @@ namespace ZaldaTia.View
                     }
                     else
                     {
-                        await LoadLeaveDetails("OD", "Forwarded");
+                        await LoadApprovalDetails("OD", "Forwarded");
                     }
                 }
             }
