@@ -82,9 +82,9 @@ namespace ZaldaTia.View
                             {
                                 if (response != "ConnectFailure")
                                 {
-                                    var bindlist = JsonConvert.DeserializeObject<leaveApprovalItem>(response);
-                                    if (bindlist == null) return;
-                                    switch (bindlist.borrowMessage)
+                                    var approvalResult = JsonConvert.DeserializeObject<leaveApprovalItem>(response);
+                                    if (approvalResult == null) return;
+                                    switch (approvalResult.borrowMessage)
                                     {
                                         case "Msg_CantApprovePastDays":
                                             await DisplayAlert("Alert", "You can't approve past days leave applications", "Ok");
@@ -132,15 +132,15 @@ namespace ZaldaTia.View
                         }
                         else if (fromLeaveOrOD == "OD")
                         {
-                            string list = string.Format("savebulkOndutyApproval/json?odID={0}&usergroup={1}&empAutoID={2}&calledBy={3}&strRemarks={4}", selectItemlist, pm.Usergroup, pm.Empautoid, isCalledBy, Uri.EscapeDataString(editRemarks.Text));
-                            response = await DataService.getDataFromService(stripAddress, list);
+                            string query = string.Format("savebulkOndutyApproval/json?odID={0}&usergroup={1}&empAutoID={2}&calledBy={3}&strRemarks={4}", selectItemlist, pm.Usergroup, pm.Empautoid, isCalledBy, Uri.EscapeDataString(editRemarks.Text));
+                            response = await DataService.getDataFromService(stripAddress, query);
                             if (!string.IsNullOrWhiteSpace(response))
                             {
                                 if (response != "ConnectFailure")
                                 {
-                                    var bindlist = JsonConvert.DeserializeObject<OndutyApprovalItems>(response);
-                                    if (bindlist == null) return;
-                                    switch (bindlist.responseMessage)
+                                    var approvalResult = JsonConvert.DeserializeObject<OndutyApprovalItems>(response);
+                                    if (approvalResult == null) return;
+                                    switch (approvalResult.responseMessage)
                                     {
                                         case "EmailNotSend":
                                         case "Alert_OndutyApplicationsavedSanctionButemailnotsend":
@@ -179,9 +179,9 @@ namespace ZaldaTia.View
                             {
                                 if (response != "ConnectFailure")
                                 {
-                                    var bindlist = JsonConvert.DeserializeObject<leaveApprovalItem>(response);
-                                    if (bindlist == null) return;
-                                    switch (bindlist.borrowMessage)
+                                    var approvalResult = JsonConvert.DeserializeObject<leaveApprovalItem>(response);
+                                    if (approvalResult == null) return;
+                                    switch (approvalResult.borrowMessage)
                                     {
                                         case "Alert_SavedSuccessfully":
                                             await DisplayAlert("Alert", "Comp Off Requisition saved Successfully", "Ok");

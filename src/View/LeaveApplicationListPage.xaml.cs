@@ -68,12 +68,12 @@ namespace ZaldaTia.View
                     stripAddress = ba.getConfiguredIPAddressDetails();
                     if (stripAddress != "" && stripAddress != null)
                     {
-                        var item = await DataService.getDataFromService(stripAddress, "LeaveDetails/json?LevelRights="+ LevelRights+"&EmpCodeId="+ EmpCodeId+"&EmpFirstName="+ Uri.EscapeDataString(EmpFirstName) + "&Leavefrom="+ fromDate + "&Leaveto="+ toDate + "&strSwipeCard=&Usergroup="+ Usergroup + "&Parentid="+ Parentid + "&Empautoid="+ Empautoid + "&Grade="+ Grade);
-                        if (!string.IsNullOrWhiteSpace(item))
+                        var response = await DataService.getDataFromService(stripAddress, "LeaveDetails/json?LevelRights="+ LevelRights+"&EmpCodeId="+ EmpCodeId+"&EmpFirstName="+ Uri.EscapeDataString(EmpFirstName) + "&Leavefrom="+ fromDate + "&Leaveto="+ toDate + "&strSwipeCard=&Usergroup="+ Usergroup + "&Parentid="+ Parentid + "&Empautoid="+ Empautoid + "&Grade="+ Grade);
+                        if (!string.IsNullOrWhiteSpace(response))
                         {
-                            if (item != "ConnectFailure") 
+                            if (response != "ConnectFailure") 
                             {
-                                List<LeaveItems> list = JsonConvert.DeserializeObject<List<LeaveItems>>(item);
+                                List<LeaveItems> list = JsonConvert.DeserializeObject<List<LeaveItems>>(response);
                                 if (list.Count > 0)
                                 {
                                     lblAlert.IsVisible = false;
@@ -141,7 +141,7 @@ namespace ZaldaTia.View
                         li.LeaveType = "EL / Leave";
                         li.Status = "Approved";
                     }
-                    li.Duration = System.DateTime.Now.AddDays(Convert.ToInt32(-i)).ToString("MM/dd/yyyy") + " - " + System.DateTime.Now.AddDays(Convert.ToInt32(-i)).ToString("MM/dd/yyyy");
+                    li.Duration = System.DateTime.Now.AddDays(-i).ToString("MM/dd/yyyy") + " - " + System.DateTime.Now.AddDays(-i).ToString("MM/dd/yyyy");
                     li.NumberofDays = "1.0";
                     list.Add(li);
                 }
@@ -252,7 +252,7 @@ namespace ZaldaTia.View
                         lvLeaveApp.IsRefreshing = false;
                         return;
                     }
-                    LoadLeaveDetails(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, dpFromDate.EnterText == "From Date" ? "01/01/1900" : Convert.ToDateTime(dpFromDate.Date).ToString("MM/dd/yyyy"), dpToDate.EnterText == "To Date" ? "01/01/1900" : Convert.ToDateTime(dpToDate.Date).ToString("MM/dd/yyyy"));
+                    LoadLeaveDetails(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade, dpFromDate.EnterText == "From Date" ? "01/01/1900" : dpFromDate.Date.ToString("MM/dd/yyyy"), dpToDate.EnterText == "To Date" ? "01/01/1900" : dpToDate.Date.ToString("MM/dd/yyyy"));
                     lvLeaveApp.IsRefreshing = false;
                 }
             }

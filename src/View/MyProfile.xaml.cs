@@ -107,12 +107,12 @@ namespace ZaldaTia.View
             if (stripAddress != "" && stripAddress != null)
             {
                 string uri = "EmpDetails/json?EmpAutoID=" + EmpAutoID + "";
-                string cmdsf_Value = await DataService.getDataFromService(stripAddress, uri);
-                if (!string.IsNullOrWhiteSpace(cmdsf_Value))
+                string response = await DataService.getDataFromService(stripAddress, uri);
+                if (!string.IsNullOrWhiteSpace(response))
                 {
-                    if (cmdsf_Value != "ConnectFailure" && cmdsf_Value != "[]")
+                    if (response != "ConnectFailure" && response != "[]")
                     {
-                        ZaldaTia.Model.EmployeeBasicDetails empBasicDetails = Newtonsoft.Json.JsonConvert.DeserializeObject<ZaldaTia.Model.EmployeeBasicDetails>(cmdsf_Value.Substring(1, cmdsf_Value.Length-2));
+                        ZaldaTia.Model.EmployeeBasicDetails empBasicDetails = Newtonsoft.Json.JsonConvert.DeserializeObject<ZaldaTia.Model.EmployeeBasicDetails>(response.Substring(1, response.Length-2));
                         if(empBasicDetails != null)
                         {
                             lblDesignationvalue.Text = empBasicDetails.EmpDesignation;
@@ -145,7 +145,7 @@ namespace ZaldaTia.View
             LandingPage landPage;
             if (pm.EmpCodeId == "5550100001" || pm.EmpCodeId == "5550100002")
             {
-                landPage = new View.LandingPage((byte[])null, pm.EmpCodeId);
+                landPage = new View.LandingPage(null, pm.EmpCodeId);
             }
             else
             {
@@ -164,12 +164,12 @@ namespace ZaldaTia.View
                 if (stripAddress != "" && stripAddress != null)
                 {
                     string uri = "updateUserProfile/json?EmpAutoID=" + pm.Empautoid + "&fatherName=" + Uri.EscapeDataString(lblFatherNamevalue .Text ?? "") + "&motherName=" + Uri.EscapeDataString(lblMotherNamevalue.Text ?? "") + "&officialmail=" + Uri.EscapeDataString(lblOfficialMailIDvalue.Text ?? "") + "&address=" + Uri.EscapeDataString(lblPermanentAddressvalue.Text ?? "") + "&bloodgrp=" + Uri.EscapeDataString(lblBloodGroupValue.Text ?? "") + "&image=" + Uri.EscapeDataString(Convert.ToBase64String(bytesImage ?? new byte[0]))  + "";
-                    string cmdsf_Value = await DataService.getDataFromService(stripAddress, uri);
-                    if (!string.IsNullOrWhiteSpace(cmdsf_Value))
+                    string response = await DataService.getDataFromService(stripAddress, uri);
+                    if (!string.IsNullOrWhiteSpace(response))
                     {
-                        if (cmdsf_Value != "ConnectFailure" && cmdsf_Value != "[]")
+                        if (response != "ConnectFailure" && response != "[]")
                         {
-                            ZaldaTia.Model.EmployeeBasicDetails empBasicDetails = Newtonsoft.Json.JsonConvert.DeserializeObject<ZaldaTia.Model.EmployeeBasicDetails>(cmdsf_Value);
+                            ZaldaTia.Model.EmployeeBasicDetails empBasicDetails = Newtonsoft.Json.JsonConvert.DeserializeObject<ZaldaTia.Model.EmployeeBasicDetails>(response);
                             if(empBasicDetails != null)
                             {
                                 if(empBasicDetails.ResponseCode == "-1")

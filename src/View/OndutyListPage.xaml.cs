@@ -46,14 +46,14 @@ namespace ZaldaTia.View
                     else if (i > 10 && i <= 12)
                         onduty.OndutyStatus = "Approved";
 
-                    onduty.OndutyFromDate = DateTime.Now.AddDays(Convert.ToDouble(-i)).ToString("MM/dd/yyyy") + " - " + DateTime.Now.AddDays(Convert.ToDouble(-i)).ToString("MM/dd/yyyy");
+                    onduty.OndutyFromDate = DateTime.Now.AddDays(-i).ToString("MM/dd/yyyy") + " - " + DateTime.Now.AddDays(-i).ToString("MM/dd/yyyy");
                     lstOnduty.Add(onduty);
                 }
                 lvOD.ItemsSource = lstOnduty;
             }
-            catch (Exception und)
+            catch (Exception ex)
             {
-                await DisplayAlert("Alert", und.ToString(), "Ok");
+                await DisplayAlert("Alert", ex.ToString(), "Ok");
             }
         }
         public OndutyListPage(string pmlevelRights, string pmEmpCodeId, string pmEmpFirstName, string pmUsergroup, string pmParentid, int pmEmpautoid, string pmGrade, 
@@ -242,11 +242,11 @@ namespace ZaldaTia.View
                 {
                     return;
                 }
-                var state = (sender as ListView);             
+                var listView = (sender as ListView);             
 
                 await Navigation.PushPopupAsync(new OndutyView(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
                                                 "01/01/1900", "01/01/1900", (e.SelectedItem as OnDutyItems).OndutyID, pm.active_yearID, pm.FY_StartDate, pm.FY_EndDate, pm.image, pm.hasSpecialRights, pm.approvalprivilege, pm.isMobileClockInOutEnabled));
-                state.SelectedItem = null;
+                listView.SelectedItem = null;
             }
             catch (Exception ee)
             {
@@ -269,7 +269,7 @@ namespace ZaldaTia.View
                     lvOD.IsRefreshing = false; return;
                 }
                 GetIndividualEmployeeOnDutyDetails(pm.LevelRights, pm.EmpCodeId, pm.EmpFirstName, pm.Usergroup, pm.Parentid, pm.Empautoid, pm.Grade,
-                    (dpFromDate.EnterText == "From Date" ? "01/01/1900" : Convert.ToDateTime(dpFromDate.Date).ToString("MM/dd/yyyy")), (dpToDate.EnterText == "To Date" ? "01/01/1900" : Convert.ToDateTime(dpToDate.Date).ToString("MM/dd/yyyy")));
+                    (dpFromDate.EnterText == "From Date" ? "01/01/1900" : dpFromDate.Date.ToString("MM/dd/yyyy")), (dpToDate.EnterText == "To Date" ? "01/01/1900" : dpToDate.Date.ToString("MM/dd/yyyy")));
                 lvOD.IsRefreshing = false;
             }
             catch (Exception ee)

@@ -70,34 +70,34 @@ namespace ZaldaTia.View
                     {
                         if (responseFromServices != "ConnectFailure")
                         {
-                            OnDutyItems objAttmonthlyEntries = JsonConvert.DeserializeObject<OnDutyItems>(responseFromServices);
-                            if (objAttmonthlyEntries != null)
+                            OnDutyItems objOnDutyEntry = JsonConvert.DeserializeObject<OnDutyItems>(responseFromServices);
+                            if (objOnDutyEntry != null)
                             {
-                                if (objAttmonthlyEntries.OndutyReason != null)
+                                if (objOnDutyEntry.OndutyReason != null)
                                 {
-                                    lblReasonValue.Text = objAttmonthlyEntries.OndutyReason;
+                                    lblReasonValue.Text = objOnDutyEntry.OndutyReason;
                                 }
-                                if (objAttmonthlyEntries.OndutyFromDate != null)
+                                if (objOnDutyEntry.OndutyFromDate != null)
                                 {
-                                    lblFromDateValue.Text = objAttmonthlyEntries.OndutyFromDate;
+                                    lblFromDateValue.Text = objOnDutyEntry.OndutyFromDate;
                                 }
-                                if (objAttmonthlyEntries.OndutyToDate != null)
+                                if (objOnDutyEntry.OndutyToDate != null)
                                 {
-                                    lblToDateValue.Text = objAttmonthlyEntries.OndutyToDate;
+                                    lblToDateValue.Text = objOnDutyEntry.OndutyToDate;
                                 }
-                                if (objAttmonthlyEntries.OndutyStatus == "Pending")
+                                if (objOnDutyEntry.OndutyStatus == "Pending")
                                 {
                                     SLComments.IsVisible = false;
                                     SLfwComments.IsVisible = false;
                                     SLsaComments.IsVisible = false;
                                     grdDelete.IsVisible = true;
-                                    lineBreak.IsVisible = true; ;
+                                    lineBreak.IsVisible = true;
                                 }
-                                else if (objAttmonthlyEntries.OndutyStatus == "Forwarded" || objAttmonthlyEntries.OndutyStatus == "Rejected")
+                                else if (objOnDutyEntry.OndutyStatus == "Forwarded" || objOnDutyEntry.OndutyStatus == "Rejected")
                                 {
-                                    if (objAttmonthlyEntries.ReportTo_Comments != null)
+                                    if (objOnDutyEntry.ReportTo_Comments != null)
                                     {
-                                        if (objAttmonthlyEntries.OndutyStatus == "Forwarded")
+                                        if (objOnDutyEntry.OndutyStatus == "Forwarded")
                                         {
                                             imgforward.Source = "Forw_16x16.png";
                                         }
@@ -107,65 +107,65 @@ namespace ZaldaTia.View
                                         }
                                         SLfwComments.IsVisible = true;
                                         SLComments.IsVisible = true;
-                                        if (objAttmonthlyEntries.Reporting_ToName != null)
+                                        if (objOnDutyEntry.Reporting_ToName != null)
                                         {
-                                            lblReportingTo.Text = objAttmonthlyEntries.Reporting_ToName;
+                                            lblReportingTo.Text = objOnDutyEntry.Reporting_ToName;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_Comments != null)
+                                        if (objOnDutyEntry.ReportTo_Comments != null)
                                         {
-                                            lblReportingToComments.Text = objAttmonthlyEntries.ReportTo_Comments;
+                                            lblReportingToComments.Text = objOnDutyEntry.ReportTo_Comments;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_SubmitDate != null)
+                                        if (objOnDutyEntry.ReportTo_SubmitDate != null)
                                         {
-                                            lblReportedDate.Text = objAttmonthlyEntries.ReportTo_SubmitDate.ToString();
+                                            lblReportedDate.Text = objOnDutyEntry.ReportTo_SubmitDate.ToString();
                                         }
                                     }
                                 }
-                                else if (objAttmonthlyEntries.OndutyStatus == "Approved")
+                                else if (objOnDutyEntry.OndutyStatus == "Approved")
                                 {
                                     SLsaComments.IsVisible = true;
                                     SLComments.IsVisible = true;
-                                    if (objAttmonthlyEntries.Leave_Sanc_AuthorityName != null && objAttmonthlyEntries.Sanctioning_Comments != null && objAttmonthlyEntries.Sanctioning_ApprovedDate != null)
+                                    if (objOnDutyEntry.Leave_Sanc_AuthorityName != null && objOnDutyEntry.Sanctioning_Comments != null && objOnDutyEntry.Sanctioning_ApprovedDate != null)
                                     {
                                         SLfwComments.IsVisible = true;
-                                        if (objAttmonthlyEntries.Leave_Sanc_AuthorityName != null)
+                                        if (objOnDutyEntry.Leave_Sanc_AuthorityName != null)
                                         {
-                                            lblSanctioningAuthority.Text = objAttmonthlyEntries.Leave_Sanc_AuthorityName;
+                                            lblSanctioningAuthority.Text = objOnDutyEntry.Leave_Sanc_AuthorityName;
                                         }
-                                        if (objAttmonthlyEntries.Sanctioning_Comments != null)
+                                        if (objOnDutyEntry.Sanctioning_Comments != null)
                                         {
-                                            lblSanctioningAuthorityComments.Text = objAttmonthlyEntries.Sanctioning_Comments;
+                                            lblSanctioningAuthorityComments.Text = objOnDutyEntry.Sanctioning_Comments;
                                         }
-                                        if (objAttmonthlyEntries.Sanctioning_ApprovedDate != null)
+                                        if (objOnDutyEntry.Sanctioning_ApprovedDate != null)
                                         {
-                                            lblSanctionedDate.Text = objAttmonthlyEntries.Sanctioning_ApprovedDate;
+                                            lblSanctionedDate.Text = objOnDutyEntry.Sanctioning_ApprovedDate;
                                         }
-                                        if (objAttmonthlyEntries.Reporting_ToName != null)
+                                        if (objOnDutyEntry.Reporting_ToName != null)
                                         {
-                                            lblReportingTo.Text = objAttmonthlyEntries.Reporting_ToName;
+                                            lblReportingTo.Text = objOnDutyEntry.Reporting_ToName;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_Comments != null)
+                                        if (objOnDutyEntry.ReportTo_Comments != null)
                                         {
-                                            lblReportingToComments.Text = objAttmonthlyEntries.ReportTo_Comments;
+                                            lblReportingToComments.Text = objOnDutyEntry.ReportTo_Comments;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_SubmitDate != null)
+                                        if (objOnDutyEntry.ReportTo_SubmitDate != null)
                                         {
-                                            lblReportedDate.Text = objAttmonthlyEntries.ReportTo_SubmitDate.ToString();
+                                            lblReportedDate.Text = objOnDutyEntry.ReportTo_SubmitDate.ToString();
                                         }
                                     }
                                     else
                                     {
-                                        if (objAttmonthlyEntries.Reporting_ToName != null)
+                                        if (objOnDutyEntry.Reporting_ToName != null)
                                         {
-                                            lblSanctioningAuthority.Text = objAttmonthlyEntries.Reporting_ToName;
+                                            lblSanctioningAuthority.Text = objOnDutyEntry.Reporting_ToName;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_Comments != null)
+                                        if (objOnDutyEntry.ReportTo_Comments != null)
                                         {
-                                            lblSanctioningAuthorityComments.Text = objAttmonthlyEntries.ReportTo_Comments;
+                                            lblSanctioningAuthorityComments.Text = objOnDutyEntry.ReportTo_Comments;
                                         }
-                                        if (objAttmonthlyEntries.ReportTo_SubmitDate != null)
+                                        if (objOnDutyEntry.ReportTo_SubmitDate != null)
                                         {
-                                            lblSanctionedDate.Text = objAttmonthlyEntries.ReportTo_SubmitDate.ToString();
+                                            lblSanctionedDate.Text = objOnDutyEntry.ReportTo_SubmitDate.ToString();
                                         }
                                     }
                                 }
@@ -213,22 +213,22 @@ namespace ZaldaTia.View
                                     await Navigation.PushAsync(new Index());
                                     return;
                                 }
-                                OnDutyItems objODAttmonthlyEntries = JsonConvert.DeserializeObject<OnDutyItems>(responseFromServices);
-                                if (objODAttmonthlyEntries != null)
+                                OnDutyItems objDeleteResult = JsonConvert.DeserializeObject<OnDutyItems>(responseFromServices);
+                                if (objDeleteResult != null)
                                 {
-                                    if (objODAttmonthlyEntries.mailStatus == "1")
+                                    if (objDeleteResult.mailStatus == "1")
                                     {
                                         await DisplayAlert("Alert", "OnDuty application deleted successfully", "Ok");
                                     }
-                                    else if (objODAttmonthlyEntries.mailStatus == "-1")
+                                    else if (objDeleteResult.mailStatus == "-1")
                                     {
                                         await DisplayAlert("Alert", "OnDuty application is not deleted", "Ok");
                                     }
-                                    else if (objODAttmonthlyEntries.mailStatus == "0")
+                                    else if (objDeleteResult.mailStatus == "0")
                                     {
                                         await DisplayAlert("Alert", "OnDuty application is deleted successfully,but email is not sent", "Ok");
                                     }
-                                    else if (objODAttmonthlyEntries.mailStatus == "1000")
+                                    else if (objDeleteResult.mailStatus == "1000")
                                     {
                                         await DisplayAlert("Alert", "OnDuty application deleted successfully", "Ok");
                                     }

@@ -42,8 +42,8 @@ namespace ZaldaTia.View
                 
                 dpFromDate.Format = dpToDate.Format = strdateFormat = "dd/MM/yyyy";
 
-                DateTime dtDateTime1 = DateTime.Now;
-                DateTime firstDay = dtDateTime1.AddDays(-1 * dtDateTime1.AddDays(-1).Day);
+                DateTime dtNow = DateTime.Now;
+                DateTime firstDay = dtNow.AddDays(-1 * dtNow.AddDays(-1).Day);
                 dpFromDate.Date = oldFrmDate = firstDay;
                 dpToDate.Date = oldToDate = System.DateTime.Now;
 
@@ -152,7 +152,7 @@ namespace ZaldaTia.View
                 List<ReportItems> list = new List<ReportItems>();
                 ActIndi.IsRunning = true;
                 progressbar.IsVisible = true;
-                int p = 0, a = 0, w = 0, h = 0;
+                int presentCount = 0, absentCount = 0, leaveCount = 0, offCount = 0;
                 for (int i = 20; i > 0; i--)
                 {
                     ReportItems ri = new ReportItems();
@@ -163,9 +163,9 @@ namespace ZaldaTia.View
                         ri.LATEINMIN = 0;
                         ri.FirstSession = "EL";
                         ri.SecondSession = "EL";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "EL";
-                        w++;
+                        leaveCount++;
                     }
                     else if (i > 10 && i <= 12)
                     {
@@ -176,9 +176,9 @@ namespace ZaldaTia.View
                         ri.EARLYOUTMIN = 0;
                         ri.FirstSession = "OD";
                         ri.SecondSession = "OD";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "OD";
-                        p++;
+                        presentCount++;
                     }
                     else if (i % 2 == 0 && i % 4 != 0)
                     {
@@ -188,9 +188,9 @@ namespace ZaldaTia.View
                         ri.EARLYOUTMIN = 10;
                         ri.FirstSession = "P";
                         ri.SecondSession = "P";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "P";
-                        p++;
+                        presentCount++;
                     }
                     else if (i % 3 == 0 && i % 6 != 0)
                     {
@@ -199,9 +199,9 @@ namespace ZaldaTia.View
                         ri.LATEINMIN = 0;
                         ri.FirstSession = "A";
                         ri.SecondSession = "A";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "A";
-                        a++;
+                        absentCount++;
                     }
                     else if (i % 4 == 0 && i % 8 != 0)
                     {
@@ -210,9 +210,9 @@ namespace ZaldaTia.View
                         ri.LATEINMIN = 0;
                         ri.FirstSession = "W";
                         ri.SecondSession = "W";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "W";
-                        h++;
+                        offCount++;
                     }
                     else if (i % 5 == 0 && i % 10 != 0)
                     {
@@ -221,9 +221,9 @@ namespace ZaldaTia.View
                         ri.LATEINMIN = 0;
                         ri.FirstSession = "H";
                         ri.SecondSession = "H";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "H";
-                        h++;
+                        offCount++;
                     }
                     else
                     {
@@ -233,16 +233,16 @@ namespace ZaldaTia.View
                         ri.EARLYOUTMIN = 10;
                         ri.FirstSession = "P";
                         ri.SecondSession = "P";
-                        ri.ProcessDate = DateTime.Now.AddDays(Convert.ToDouble(-i));
+                        ri.ProcessDate = DateTime.Now.AddDays(-i);
                         ri.Status = "P";
-                        p++;
+                        presentCount++;
                     }
                     list.Add(ri);
                 }
                 ActIndi.IsRunning = false;
                 progressbar.IsVisible = false;
                 lvreports.ItemsSource = list;
-                Ovalue.Text = h.ToString("0.0"); Pvalue.Text = p.ToString("0.0"); Avalue.Text = a.ToString("0.0"); Lvalue.Text = w.ToString("0.0");
+                Ovalue.Text = offCount.ToString("0.0"); Pvalue.Text = presentCount.ToString("0.0"); Avalue.Text = absentCount.ToString("0.0"); Lvalue.Text = leaveCount.ToString("0.0");
 
             }
             catch (Exception ex)
@@ -310,7 +310,6 @@ namespace ZaldaTia.View
         }
         private void moreInfo_Tapped(object sender, EventArgs e)
         {
-            var view = (ListView)sender;
         }
 
         private async void lvreports_Refreshing(object sender, EventArgs e)
@@ -334,7 +333,7 @@ namespace ZaldaTia.View
             }
         }
 
-        private async void getPresentLeaveDays(string empCodeID, string selectedMonth, string selectedtodate)
+        private async void getPresentLeaveDays(string empCodeID, string selectedFromDate, string selectedtodate)
         {
             try
             {
@@ -346,18 +345,18 @@ namespace ZaldaTia.View
                     if (stripAddress != "" && stripAddress != null)
                     {
                         string fetchedDetails = await DataService.getDataFromService(stripAddress, "GetTotalPresentAndLeaveDays_selectedMonth/json?empCodeID=" + empCodeID + "&selectedDate="
-                            + selectedMonth + "&selectedtodate=" + selectedtodate);
+                            + selectedFromDate + "&selectedtodate=" + selectedtodate);
                         if (!string.IsNullOrWhiteSpace(fetchedDetails))
                         {
                             if (fetchedDetails != "ConnectFailure")
                             {
-                                PresentDays list = JsonConvert.DeserializeObject<PresentDays>(fetchedDetails.Substring(1, fetchedDetails.Length - 2));
-                                if (list.responseCode == 1)
+                                PresentDays presentDays = JsonConvert.DeserializeObject<PresentDays>(fetchedDetails.Substring(1, fetchedDetails.Length - 2));
+                                if (presentDays.responseCode == 1)
                                 {
-                                    Pvalue.Text = list.totPresentDays.ToString("0.0");
-                                    Lvalue.Text = list.totLeaveDays.ToString("0.0");
-                                    Ovalue.Text = (list.totOffDays + list.totHolidayDays).ToString("0.0");
-                                    Avalue.Text = list.totAbsentDays.ToString("0.0");
+                                    Pvalue.Text = presentDays.totPresentDays.ToString("0.0");
+                                    Lvalue.Text = presentDays.totLeaveDays.ToString("0.0");
+                                    Ovalue.Text = (presentDays.totOffDays + presentDays.totHolidayDays).ToString("0.0");
+                                    Avalue.Text = presentDays.totAbsentDays.ToString("0.0");
                                 }
                                 else
                                 {
